@@ -1,0 +1,46 @@
+public class Level18GameController : BaseGameController
+{
+	public Level18GameController()
+    {
+        SpawnPlan plan = SpawnPlan.Default25WavesPlan(17, SceneParameters.IsHeroic);
+        LevelSpawnPlan = plan;
+        WaveTotalCount = plan.Waves.Count;
+    }
+
+	/// <summary>
+	/// Runs once per controller, and later calls return null. Progress is reloaded from storage,
+	/// changed, then saved.
+	/// </summary>
+	public override GameOverResult OnGameOver()
+	{
+		if (!levelsAvailabilityChecked)
+		{
+			GameOverResult result = new GameOverResult { LevelNumber = 18 };
+
+			PlayerData data = StorageController.LoadPlayerData();
+			
+			// Both unlocks need every wave spawned and health above zero.
+			if (LevelSpawnPlan.AllWavesSpawned() && CurrentHealth > 0)
+			{
+				if (!data.LevelProgress.Level19Available)
+				{
+					data.LevelProgress.Level19Available = true;
+					result.NextLevelUnlocked = true;
+				}
+				// A qualifying score with no health lost unlocks heroic mode, reported only on
+				// first unlock.
+				if (LevelSpawnPlan.IsHeroicLevelUnlocked(ScorePoints) && StartHealth == CurrentHealth && !data.LevelProgress.Level18HeroicAvailable)
+				{
+					data.LevelProgress.Level18HeroicAvailable = true;
+					result.HeroicUnlocked = true;
+				}
+			}
+
+			StorageController.Save(data, false, true);
+			levelsAvailabilityChecked = true;
+			return result;
+		}
+
+		return null;
+	}
+}
