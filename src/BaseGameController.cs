@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Server;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine.SceneManagement;

@@ -26,11 +26,11 @@ public class ChangePlayernameController : MonoBehaviour {
         playerData.DisplayPlayerName = playerName;
         // This flag records that the player chose this name themselves.
         playerData.PlayerSetOwnDisplayName = true;
-        StorageController.Save(playerData, encrypt: true, cloud: true);
+        StorageController.Save(playerData, online: true);
 
         // The leaderboards are refreshed only after the Parse update task ends, whether it
         // succeeded or failed.
-        Leaderboards.UpdateGameData(playerName).ContinueWith(_ =>
+        Leaderboards.UpdateGameData(playerName, null).ContinueWith(_ =>
         {
             StorageController.RefreshAllLeaderboards();
         });

@@ -1,4 +1,3 @@
-using Stores;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -265,9 +264,9 @@ public class GUIController : MonoBehaviour
         if (playerData.SpawnWavePowerUpsCount > 0)
         {
             playerData.SpawnWavePowerUpsCount -= 1;
-            // Passing ignoreWaveCheck false keeps the controller's usual wave limit, so extra
-            // spawns near the end may do nothing.
-            gameController.SpawnAnotherWave(ignoreWaveCheck: false);
+            // Passing startCooldown false leaves the spawn button's cooldown alone; once the plan
+            // is exhausted the extra spawn finds no wave.
+            gameController.SpawnAnotherWave(startCooldown: false);
             if (powerUpEffectsAnimator != null)
             {
                 powerUpEffectsAnimator.SetTrigger("onewave-effect");
@@ -284,8 +283,8 @@ public class GUIController : MonoBehaviour
         if (playerData.SpawnTwoWavesPowerUpsCount > 0)
         {
             playerData.SpawnTwoWavesPowerUpsCount -= 1;
-            gameController.SpawnAnotherWave(ignoreWaveCheck: false);
-            gameController.SpawnAnotherWave(ignoreWaveCheck: false);
+            gameController.SpawnAnotherWave(startCooldown: false);
+            gameController.SpawnAnotherWave(startCooldown: false);
             if (powerUpEffectsAnimator != null)
             {
                 powerUpEffectsAnimator.SetTrigger("twowaves-effect");
@@ -302,9 +301,9 @@ public class GUIController : MonoBehaviour
         if (playerData.SpawnThreeWavesPowerUpsCount > 0)
         {
             playerData.SpawnThreeWavesPowerUpsCount -= 1;
-            gameController.SpawnAnotherWave(ignoreWaveCheck: false);
-            gameController.SpawnAnotherWave(ignoreWaveCheck: false);
-            gameController.SpawnAnotherWave(ignoreWaveCheck: false);
+            gameController.SpawnAnotherWave(startCooldown: false);
+            gameController.SpawnAnotherWave(startCooldown: false);
+            gameController.SpawnAnotherWave(startCooldown: false);
             if (powerUpEffectsAnimator != null)
             {
                 powerUpEffectsAnimator.SetTrigger("threewaves-effect");

@@ -6,7 +6,7 @@ public static class Helpers
     /// Returns a new vector and leaves the input unchanged. Example: (1, 2) with 0.5 and -1 gives
     /// (1.5, 1).
     /// </summary>
-    public static Vector2 ApplyOffset(Vector2 originalCoordinates, float OffsetX, float OffsetY)
+    public static Vector2 ApplyOffset(this Vector2 originalCoordinates, float OffsetX, float OffsetY)
     {
         var newCoordinates = new Vector2()
         {

@@ -11,7 +11,7 @@ using Parse.Utilities;
 public class ParseGlobalLeaderboardQueryResult
 {
 	public long Position;
-	public IList<PlayerData> Leaderboard;
+	public IList<MyParse.PlayerData> Leaderboard;
 
 	public static List<ParseGlobalLeaderboardQueryResult> Convert(IList<object> parseList)
 	{
@@ -20,7 +20,7 @@ public class ParseGlobalLeaderboardQueryResult
 		return parseList.Select(result => new ParseGlobalLeaderboardQueryResult
 			{
 				Position = (Int64)((IDictionary<string, object>)result)["position"],
-				Leaderboard = Conversion.As<IList<PlayerData>>(((IDictionary<string, object>)result)["leaderboard"])
+				Leaderboard = Conversion.As<IList<MyParse.PlayerData>>(((IDictionary<string, object>)result)["leaderboard"])
 			}).ToList();
 	}
 }

@@ -15,7 +15,7 @@ public class ParseInit : ParseInitializeBehaviour
         pib.applicationID = "YOUR_APPLICATION_ID";
 
         // Register subclasses
-        ParseObject.RegisterSubclass<PlayerData>();
+        ParseObject.RegisterSubclass<MyParse.PlayerData>();
         ParseObject.RegisterSubclass<GameData>();
 
         ParseClient.Initialize(new ParseClient.Configuration

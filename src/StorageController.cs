@@ -24,6 +24,11 @@ public class StorageController : MonoBehaviour
     {
     }
 
+    void Awake()
+    {
+        MyAwake();
+    }
+
     public static void MyAwake() {
         Debug.Log("PersistentDataPath set!");
         PersistentDataPath = Application.persistentDataPath;
@@ -172,15 +177,14 @@ public class StorageController : MonoBehaviour
     /// running this twice against the same online record counts those values twice.
     /// </summary>
     public static void MergePlayerData(string FacebookName, string FacebookId) {
-        // try to load the online data
-        ParseQuery<MyParse.PlayerData> query = new ParseQuery<MyParse.PlayerData>().WhereEqualTo("user", ParseUser.CurrentUser);
-        query.FirstOrDefaultAsync().ContinueWith(t => {
+        // try to load the online data of another device that carries the same FacebookId
+        FindByFacebookId(FacebookId).ContinueWith(t => {
             if (t.IsFaulted || t.IsCanceled)
             {
                 Debug.LogError("FindByFacebookId failed.");
                 Debug.LogError(t.Exception);
             } else {
-                MyParse.PlayerData onlinePlayerData = t.Result;
+                MyParse.PlayerData onlinePlayerData = t.Result.FirstOrDefault();
                 // Runs on a task continuation, not Unity's main thread, so everything below,
                 // including LoadPlayerData and Save, must avoid Unity APIs that require the main
                 // thread.

@@ -148,7 +148,7 @@ public class TowerDragAndDropHandler : MonoBehaviour, IBeginDragHandler, IDragHa
             }
 
             //update material to reflect valid placement
-            if (towerService.GetTowerPositionStatus(DraggedItem) != Constants.TowerStatus.Placeable)
+            if (towerService.GetTowerPositionStatus(DraggedItem) != TowerPositionStatus.OK)
             {
                 UpdateMaterial(DraggedItem.transform, InvalidPlacementMaterial);
             }
@@ -165,7 +165,7 @@ public class TowerDragAndDropHandler : MonoBehaviour, IBeginDragHandler, IDragHa
         // unscrollable. A valid drop sets IsPlaced before the charge and the grid refresh.
         if(button.IsInteractable() && DraggedItem != null)
         {
-            if(towerService.GetTowerPositionStatus(DraggedItem) != Constants.TowerStatus.Placeable)
+            if(towerService.GetTowerPositionStatus(DraggedItem) != TowerPositionStatus.OK)
             {
                 //delete the tower
                 Destroy(DraggedItem.gameObject);

@@ -192,10 +192,12 @@ public class UpgradesMenuController : MonoBehaviour
         // Level 10 is the cap. At 10 or above, the else branch shows MAX and disables the button.
         if(data.TowerUpgrades.BasicTower.ProjectileDamageUpgradeLevel < 10)
         {
+            // The offset 1 reads the level after the one the player owns, so at level 0 the button
+            // shows the level-1 price. The cap check above keeps that level within 1 to 10.
             // nextLevel is taken before the listener is attached and is captured by the delegate.
             // The click buys exactly the level that was priced here. The next refresh replaces the
             // listener with one bound to the following level.
-            var nextLevel = GameUpgradesManager.GetBasicTowerProjectileDamage();
+            var nextLevel = GameUpgradesManager.GetBasicTowerProjectileDamage(1);
             upgradeItemButtonText.text = priceText + nextLevel.Price;
             upgradeItemButton.onClick.AddListener(
                 delegate{
@@ -261,7 +263,7 @@ public class UpgradesMenuController : MonoBehaviour
 
         if(data.TowerUpgrades.BasicTower.FireRangeUpgradeLevel < 10)
         {
-            var nextLevel = GameUpgradesManager.GetBasicTowerFireRange();
+            var nextLevel = GameUpgradesManager.GetBasicTowerFireRange(1);
             upgradeItemButtonText.text = priceText + nextLevel.Price;
             upgradeItemButton.onClick.AddListener(
                 delegate{
@@ -318,7 +320,7 @@ public class UpgradesMenuController : MonoBehaviour
 
         if(data.TowerUpgrades.BasicTower.FireRateUpgradeLevel < 10)
         {
-            var nextLevel = GameUpgradesManager.GetBasicTowerFireRate();
+            var nextLevel = GameUpgradesManager.GetBasicTowerFireRate(1);
             upgradeItemButtonText.text = priceText + nextLevel.Price;
             upgradeItemButton.onClick.AddListener(
                 delegate{
@@ -375,7 +377,7 @@ public class UpgradesMenuController : MonoBehaviour
 
         if(data.TowerUpgrades.BasicTower.ProjectileSpeedUpgradeLevel < 10)
         {
-            var nextLevel = GameUpgradesManager.GetBasicTowerProjectileSpeed();
+            var nextLevel = GameUpgradesManager.GetBasicTowerProjectileSpeed(1);
             upgradeItemButtonText.text = priceText + nextLevel.Price;
             upgradeItemButton.onClick.AddListener(
                 delegate{
@@ -434,7 +436,7 @@ public class UpgradesMenuController : MonoBehaviour
 
         if(data.TowerUpgrades.SlowTower.SlowEfficiencyUpgradeLevel < 10)
         {
-            var nextLevel = GameUpgradesManager.GetSlowTowerSlowEfficiency();
+            var nextLevel = GameUpgradesManager.GetSlowTowerSlowEfficiency(1);
             upgradeItemButtonText.text = priceText + nextLevel.Price;
             upgradeItemButton.onClick.AddListener(
                 delegate{
@@ -491,7 +493,7 @@ public class UpgradesMenuController : MonoBehaviour
 
         if(data.TowerUpgrades.SlowTower.SlowRangeUpgradeLevel < 10)
         {
-            var nextLevel = GameUpgradesManager.GetSlowTowerSlowRange();
+            var nextLevel = GameUpgradesManager.GetSlowTowerSlowRange(1);
             upgradeItemButtonText.text = priceText + nextLevel.Price;
             upgradeItemButton.onClick.AddListener(
                 delegate{
@@ -548,7 +550,7 @@ public class UpgradesMenuController : MonoBehaviour
 
         if(data.TowerUpgrades.MissileTower.ProjectileDamageUpgradeLevel < 10)
         {
-            var nextLevel = GameUpgradesManager.GetMissileTowerProjectileDamage();
+            var nextLevel = GameUpgradesManager.GetMissileTowerProjectileDamage(1);
             upgradeItemButtonText.text = priceText + nextLevel.Price;
             upgradeItemButton.onClick.AddListener(
                 delegate{
@@ -606,7 +608,7 @@ public class UpgradesMenuController : MonoBehaviour
 
         if(data.TowerUpgrades.MissileTower.ProjectileSpeedUpgradeLevel < 10)
         {
-            var nextLevel = GameUpgradesManager.GetMissileTowerProjectileSpeed();
+            var nextLevel = GameUpgradesManager.GetMissileTowerProjectileSpeed(1);
             upgradeItemButtonText.text = priceText + nextLevel.Price;
             upgradeItemButton.onClick.AddListener(
                 delegate{
@@ -663,7 +665,7 @@ public class UpgradesMenuController : MonoBehaviour
 
         if(data.TowerUpgrades.MissileTower.FireRangeUpgradeLevel < 10)
         {
-            var nextLevel = GameUpgradesManager.GetMissileTowerFireRange();
+            var nextLevel = GameUpgradesManager.GetMissileTowerFireRange(1);
             upgradeItemButtonText.text = priceText + nextLevel.Price;
             upgradeItemButton.onClick.AddListener(
                 delegate{
@@ -720,7 +722,7 @@ public class UpgradesMenuController : MonoBehaviour
 
         if(data.TowerUpgrades.MissileTower.FireRateUpgradeLevel < 10)
         {
-            var nextLevel = GameUpgradesManager.GetMissileTowerFireRate();
+            var nextLevel = GameUpgradesManager.GetMissileTowerFireRate(1);
             upgradeItemButtonText.text = priceText + nextLevel.Price;
             upgradeItemButton.onClick.AddListener(
                 delegate{
@@ -779,7 +781,7 @@ public class UpgradesMenuController : MonoBehaviour
         {
             // The price is read through GetMissileTowerExplosionDamage, while the level shown is
             // ExplosionDamageMultiplierUpgradeLevel.
-            var nextLevel = GameUpgradesManager.GetMissileTowerExplosionDamage();
+            var nextLevel = GameUpgradesManager.GetMissileTowerExplosionDamage(1);
             upgradeItemButtonText.text = priceText + nextLevel.Price;
             upgradeItemButton.onClick.AddListener(
                 delegate{
@@ -836,7 +838,7 @@ public class UpgradesMenuController : MonoBehaviour
 
         if(data.TowerUpgrades.SniperTower.ProjectileDamageUpgradeLevel < 10)
         {
-            var nextLevel = GameUpgradesManager.GetSniperTowerProjectileDamage();
+            var nextLevel = GameUpgradesManager.GetSniperTowerProjectileDamage(1);
             upgradeItemButtonText.text = priceText + nextLevel.Price;
             upgradeItemButton.onClick.AddListener(
                 delegate{
@@ -893,7 +895,7 @@ public class UpgradesMenuController : MonoBehaviour
 
         if(data.TowerUpgrades.SniperTower.ProjectileSpeedUpgradeLevel < 10)
         {
-            var nextLevel = GameUpgradesManager.GetSniperTowerProjectileSpeed();
+            var nextLevel = GameUpgradesManager.GetSniperTowerProjectileSpeed(1);
             upgradeItemButtonText.text = priceText + nextLevel.Price;
             upgradeItemButton.onClick.AddListener(
                 delegate{
@@ -950,7 +952,7 @@ public class UpgradesMenuController : MonoBehaviour
 
         if(data.TowerUpgrades.SniperTower.MaxFireRangeUpgradeLevel < 10)
         {
-            var nextLevel = GameUpgradesManager.GetSniperTowerMaxFireRange();
+            var nextLevel = GameUpgradesManager.GetSniperTowerMaxFireRange(1);
             upgradeItemButtonText.text = priceText + nextLevel.Price;
             upgradeItemButton.onClick.AddListener(
                 delegate{
@@ -1007,7 +1009,7 @@ public class UpgradesMenuController : MonoBehaviour
 
         if(data.TowerUpgrades.SniperTower.MinFireRangeUpgradeLevel < 10)
         {
-            var nextLevel = GameUpgradesManager.GetSniperTowerMinFireRange();
+            var nextLevel = GameUpgradesManager.GetSniperTowerMinFireRange(1);
             upgradeItemButtonText.text = priceText + nextLevel.Price;
             upgradeItemButton.onClick.AddListener(
                 delegate{
@@ -1064,7 +1066,7 @@ public class UpgradesMenuController : MonoBehaviour
 
         if(data.TowerUpgrades.SniperTower.FireRateUpgradeLevel < 10)
         {
-            var nextLevel = GameUpgradesManager.GetSniperTowerFireRate();
+            var nextLevel = GameUpgradesManager.GetSniperTowerFireRate(1);
             upgradeItemButtonText.text = priceText + nextLevel.Price;
             upgradeItemButton.onClick.AddListener(
                 delegate{
@@ -1121,7 +1123,7 @@ public class UpgradesMenuController : MonoBehaviour
 
         if(data.TowerUpgrades.LaserTower.ProjectileDamageUpgradeLevel < 10)
         {
-            var nextLevel = GameUpgradesManager.GetLaserTowerProjectileDamage();
+            var nextLevel = GameUpgradesManager.GetLaserTowerProjectileDamage(1);
             upgradeItemButtonText.text = priceText + nextLevel.Price;
             upgradeItemButton.onClick.AddListener(
                 delegate{
@@ -1178,7 +1180,7 @@ public class UpgradesMenuController : MonoBehaviour
 
         if(data.TowerUpgrades.LaserTower.FireRateUpgradeLevel < 10)
         {
-            var nextLevel = GameUpgradesManager.GetLaserTowerFireRate();
+            var nextLevel = GameUpgradesManager.GetLaserTowerFireRate(1);
             upgradeItemButtonText.text = priceText + nextLevel.Price;
             upgradeItemButton.onClick.AddListener(
                 delegate{

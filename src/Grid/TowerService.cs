@@ -1,5 +1,5 @@
 using UnityEngine;
-using Grid.ExtensionMethods;
+using ExtensionMethods;
 
 namespace Grid {
     /// <summary>

@@ -1,0 +1,119 @@
+// Stand-in for the Unity engine (UnityEngine): 2D colliders, triggers and point raycasts. Plain own
+// code written from the game's calls; not the engine's. Collider bounds follow their transform.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public abstract class Collider2D : Behaviour
+    {
+        public bool isTrigger;
+        public Vector2 offset;
+
+        /// <summary>The collider's box in the world (on the z = 0 plane).</summary>
+        public abstract Bounds bounds { get; }
+
+        protected Vector2 Center => transform.TransformPoint(offset);
+
+        protected Vector2 Scale
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                return new Vector2(Math.Abs(s.x), Math.Abs(s.y));
+            }
+        }
+
+        internal abstract bool Contains(Vector2 point);
+
+        internal bool Overlaps(Collider2D other)
+        {
+            if (this is CircleCollider2D a && other is CircleCollider2D b)
+            {
+                float r = a.WorldRadius + b.WorldRadius;
+                return (a.Center - b.Center).sqrMagnitude <= r * r;
+            }
+            if (this is CircleCollider2D circle)
+            {
+                return circle.TouchesBox(other.bounds);
+            }
+            if (other is CircleCollider2D otherCircle)
+            {
+                return otherCircle.TouchesBox(bounds);
+            }
+            return bounds.Intersects(other.bounds);
+        }
+
+        internal float Area => bounds.size.x * bounds.size.y;
+    }
+
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size = Vector2.one;
+
+        public override Bounds bounds => new Bounds(Center, new Vector2(size.x * Scale.x, size.y * Scale.y));
+
+        internal override bool Contains(Vector2 point) => bounds.Contains(point);
+    }
+
+    public class CircleCollider2D : Collider2D
+    {
+        public float radius = 0.5f;
+
+        internal float WorldRadius => radius * Math.Max(Scale.x, Scale.y);
+
+        public override Bounds bounds => new Bounds(Center, new Vector2(2 * WorldRadius, 2 * WorldRadius));
+
+        internal override bool Contains(Vector2 point) => (point - Center).sqrMagnitude <= WorldRadius * WorldRadius;
+
+        internal bool TouchesBox(Bounds box)
+        {
+            Vector2 c = Center;
+            var closest = new Vector2(Mathf.Clamp(c.x, box.min.x, box.max.x), Mathf.Clamp(c.y, box.min.y, box.max.y));
+            return (closest - c).sqrMagnitude <= WorldRadius * WorldRadius;
+        }
+    }
+
+    public class Rigidbody2D : Component { }
+
+    public struct RaycastHit2D
+    {
+        public Collider2D collider { get; internal set; }
+        public Transform transform => collider != null ? collider.transform : null;
+        public Vector2 point { get; internal set; }
+
+        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
+    }
+
+    public static class Physics2D
+    {
+        private const int IgnoreRaycastLayer = 2;
+
+        /// <summary>
+        /// The game casts at a point (no direction in the plane): the enabled collider under the
+        /// point on an allowed layer, the smallest one where several overlap.
+        /// </summary>
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
+        {
+            Collider2D hit = Engine.SceneObjects()
+                .Where(g => g.activeInHierarchy && (layerMask & (1 << g.layer)) != 0)
+                .SelectMany(g => g.components.OfType<Collider2D>())
+                .Where(c => c.enabled && c.Contains(origin))
+                .OrderBy(c => c.Area).FirstOrDefault();
+            return new RaycastHit2D { collider = hit, point = origin };
+        }
+
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) =>
+            Raycast(origin, direction, float.PositiveInfinity, ~(1 << IgnoreRaycastLayer));
+
+        internal static void Step(List<(Collider2D a, Collider2D b, string message)> contacts)
+        {
+            foreach (var (a, b, message) in contacts)
+            {
+                Engine.SendTrigger(a, b, message);
+                Engine.SendTrigger(b, a, message);
+            }
+        }
+    }
+}
