@@ -146,10 +146,10 @@ static class LevelScene
         game.FinishPoint = field.FinishPoint;
         game.GameField = field.GameField;
         game.GUIReference = guiObject;
-        game.BasicCreepReference = Scenes.Creep("BasicCreep", 1.5f, 3, 1, 10, healthBar);
-        game.LightCreepReference = Scenes.Creep("LightCreep", 2.5f, 2, 1, 10, healthBar);
-        game.HeavyCreepReference = Scenes.Creep("HeavyCreep", 1f, 10, 3, 25, healthBar);
-        game.BossCreepReference = Scenes.Creep("BossCreep", 0.8f, 40, 20, 100, healthBar);
+        game.BasicCreepReference = Scenes.Creep("BasicCreep", 1.2f, 2, 2, 10, healthBar);
+        game.LightCreepReference = Scenes.Creep("LightCreep", 2f, 1, 2, 10, healthBar);
+        game.HeavyCreepReference = Scenes.Creep("HeavyCreep", 0.8f, 4, 4, 25, healthBar);
+        game.BossCreepReference = Scenes.Creep("BossCreep", 0.6f, 15, 20, 100, healthBar);
         game.SmallCreepDeathEffectReference = Scenes.Effect("SmallCreepDeathEffect");
         game.BigCreepDeathEffectReference = Scenes.Effect("BigCreepDeathEffect");
         game.DeathEffectDestroyDelay = 1;

@@ -221,6 +221,7 @@ static class Scenes
         });
         Build.Button("SpawnButton", canvas.transform, game.SpawnAnotherWave);
 
+        Build.Object("Selector").Add<SelectortController>();
         GameObject ghost = Build.Object("GhostTower");
         GameObject ghostBase = Build.Object("Base", ghost.transform);
         ghostBase.tag = "TowerBase";
@@ -234,6 +235,5 @@ static class Scenes
             g.BoundaryX = 10;
             g.BoundaryY = 6;
         });
-        Build.Object("Selector").Add<SelectortController>();
     }
 }

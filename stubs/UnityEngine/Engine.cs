@@ -22,6 +22,7 @@ namespace UnityEngine
         private static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         private static Dictionary<long, (Collider2D a, Collider2D b)> contacts = new Dictionary<long, (Collider2D, Collider2D)>();
         private static List<MonoBehaviour> loadedBehaviours;
+        private static List<GameObject> sceneObjects;
         private static int frame;
 
         internal static bool InFrame { get; private set; }
@@ -31,13 +32,21 @@ namespace UnityEngine
         {
             var prefab = new GameObject(name);
             prefab.isPrefab = true;
+            HierarchyChanged();
             return prefab;
         }
 
         /// <summary>The scene's root objects in the order they were made.</summary>
         public static IEnumerable<GameObject> SceneRoots() => SceneObjects().Where(g => g.transform.parent == null);
 
-        internal static void Register(GameObject gameObject) => objects.Add(gameObject);
+        internal static void Register(GameObject gameObject)
+        {
+            objects.Add(gameObject);
+            HierarchyChanged();
+        }
+
+        /// <summary>Objects made, destroyed or moved: the list of the scene's objects is made anew.</summary>
+        internal static void HierarchyChanged() => sceneObjects = null;
 
         internal static bool InScene(GameObject gameObject)
         {
@@ -49,7 +58,7 @@ namespace UnityEngine
             return !root.gameObject.isPrefab && !gameObject.destroyed;
         }
 
-        internal static List<GameObject> SceneObjects() => objects.Where(g => !g.destroyed && InScene(g)).ToList();
+        internal static List<GameObject> SceneObjects() => sceneObjects ??= objects.Where(g => !g.destroyed && InScene(g)).ToList();
 
         internal static IEnumerable<GameObject> AllObjects() => objects.Where(g => !g.destroyed).ToList();
 
@@ -420,6 +429,7 @@ namespace UnityEngine
                     g.components.ForEach(c => c.destroyed = true);
                     g.destroyed = true;
                 }
+                HierarchyChanged();
             }
             else if (target is Component component && !(component is Transform))
             {
@@ -453,6 +463,7 @@ namespace UnityEngine
                 DestroyNow(root);
             }
             objects.Clear();
+            HierarchyChanged();
             behaviours.Clear();
             coroutines.Clear();
             pendingDestroys.Clear();

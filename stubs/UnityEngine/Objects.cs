@@ -316,6 +316,7 @@ namespace UnityEngine
             parentTransform?.children.Remove(this);
             parentTransform = newParent;
             newParent?.children.Add(this);
+            Engine.HierarchyChanged();
             if (worldPositionStays)
             {
                 position = worldPosition;
@@ -328,6 +329,7 @@ namespace UnityEngine
         {
             parentTransform = newParent;
             newParent.children.Add(this);
+            Engine.HierarchyChanged();
         }
 
         /// <summary>A child's name, or a path of names below this transform.</summary>

@@ -146,9 +146,17 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
+        private Material assigned;
+
         public bool enabled = true;
-        public Material material;
         public string sortingLayerName;
+
+        /// <summary>A renderer always has a material: its own default one until one is set.</summary>
+        public Material material
+        {
+            get => assigned ??= new Material("Default-Material");
+            set => assigned = value;
+        }
     }
 
     public class SpriteRenderer : Renderer
