@@ -11,7 +11,7 @@ using UnityEngine.UI;
 /// the prototype. The game field is the same everywhere: 20 x 12 cells of one unit around the
 /// origin, the spawn on the left, the finish on the right and two walls between them.
 /// </summary>
-static class Scenes
+public static class Scenes
 {
     public const string PrototypeSceneName = "prototype";
     public const int TowerLayer = 8;

@@ -52,7 +52,17 @@ namespace UnityEngine
     {
         public Vector2 size = Vector2.one;
 
-        public override Bounds bounds => new Bounds(Center, new Vector2(size.x * Scale.x, size.y * Scale.y));
+        /// <summary>The box around the turned collider.</summary>
+        public override Bounds bounds
+        {
+            get
+            {
+                float angle = transform.rotation.eulerAngles.z * Mathf.Deg2Rad;
+                float cos = Math.Abs(Mathf.Cos(angle)), sin = Math.Abs(Mathf.Sin(angle));
+                float width = size.x * Scale.x, height = size.y * Scale.y;
+                return new Bounds(Center, new Vector2(cos * width + sin * height, sin * width + cos * height));
+            }
+        }
 
         internal override bool Contains(Vector2 point) => bounds.Contains(point);
     }
