@@ -660,7 +660,9 @@ public class GUIController : MonoBehaviour
         {
             gameController.AwardIGC(selectedTowerController.SellPrice);
             // Destroy takes effect at end of frame, but the reference is cleared at once so Update
-            // stops reading the dead tower.
+            // stops reading the dead tower. Deactivated first, so the grid refresh below no
+            // longer finds its base.
+            selectedTowerController.gameObject.SetActive(false);
             Destroy(selectedTowerController.gameObject);
 
             ClearSelectedTower();

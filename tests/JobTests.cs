@@ -116,7 +116,10 @@ public class JobTests : GameTest
         Assert.Equal("2", Text(Screen(), "TowerLevelText"));
         Assert.Equal(110, Number("MoneyText"));
         Assert.Equal(49, Number("SellPriceText"));
+        Node[,] nodes = UnityEngine.Object.FindObjectOfType<Grid2D>().GetNodeGridService().GetGrid().nodes;
+        Assert.True(nodes[10, 6].isObstacle);
         Play("click SellButton");
+        Assert.False(UnityEngine.Object.FindObjectOfType<Grid2D>().GetNodeGridService().GetGrid().nodes[10, 6].isObstacle);
         Assert.Equal(159, Number("MoneyText"));
         Assert.Equal("-", Text(Screen(), "TowerLevelText"));
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<TowerController>());
@@ -318,6 +321,7 @@ public class JobTests : GameTest
         Assert.Equal("8", Text(Screen(), "FrenzyCountText"));
         Assert.True(Save.LevelProgress.Level05Available);
         Assert.Equal("100", Save.FacebookId);
+        Play("click StandingsButton", "click RefreshStandingsButton");
         Assert.Equal(2, Leaderboards.LoadGlobalLeaderboard(true).Count);
         Assert.Equal(3, Leaderboards.LoadGlobalLeaderboard(false).Count);
     }
