@@ -164,6 +164,7 @@ public class JobTests : GameTest
         Assert.Equal("1x", Text(Screen(), "FrenzyButtonText"));
         Assert.True(Off(Screen(), "FrenzyButton"));
         Assert.Equal(1, Save.FrenzyPowerUpsCount);
+        Assert.Equal("frenzy-effect", GameObject.Find("PowerUpEffect(Clone)").GetComponent<Animator>().lastTrigger);
         Play("wait 30.1");
         Assert.False(Off(Screen(), "FrenzyButton"));
 

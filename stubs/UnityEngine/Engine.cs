@@ -603,7 +603,7 @@ namespace UnityEngine
                 bool engineType = type.Assembly == typeof(Engine).Assembly;
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute)) || (!engineType && !field.IsPublic && field.GetCustomAttribute<SerializeField>() == null))
+                    if (field.IsInitOnly || field.IsDefined(typeof(NonSerializedAttribute)) || (!engineType && !field.IsPublic))
                     {
                         continue;
                     }

@@ -91,7 +91,6 @@ namespace UnityEngine
     {
         public Collider2D collider { get; internal set; }
         public Transform transform => collider != null ? collider.transform : null;
-        public Vector2 point { get; internal set; }
 
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
@@ -111,7 +110,7 @@ namespace UnityEngine
                 .SelectMany(g => g.components.OfType<Collider2D>())
                 .Where(c => c.enabled && c.Contains(origin))
                 .OrderBy(c => c.Area).FirstOrDefault();
-            return new RaycastHit2D { collider = hit, point = origin };
+            return new RaycastHit2D { collider = hit };
         }
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) =>

@@ -139,9 +139,7 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite();
     }
 
     public class Renderer : Component
@@ -180,7 +178,6 @@ namespace UnityEngine
         }
 
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
-        public Vector3 GetPosition(int index) => positions[index];
     }
 
     public class ParticleSystem : Component
@@ -209,14 +206,13 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Remembers the last trigger and state asked for.</summary>
+    /// <summary>Remembers the last trigger asked for.</summary>
     public class Animator : Behaviour
     {
         public string lastTrigger { get; private set; }
-        public string lastState { get; private set; }
 
         public void SetTrigger(string name) => lastTrigger = name;
-        public void Play(string stateName) => lastState = stateName;
+        public void Play(string stateName) { }
     }
 
     /// <summary>Accepts the calls and draws nothing; counts the vertices it was given.</summary>

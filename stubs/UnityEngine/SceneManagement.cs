@@ -10,16 +10,13 @@ namespace UnityEngine.SceneManagement
         public string name { get; internal set; }
     }
 
-    public class AsyncOperation
-    {
-        public bool isDone { get; internal set; }
-    }
+    public class AsyncOperation { }
 
     public static class SceneManager
     {
         private static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         private static Scene active;
-        private static (string name, AsyncOperation operation)? pending;
+        private static string pending;
 
         /// <summary>What a scene holds: the code that makes its objects.</summary>
         public static void Register(string name, Action build) => scenes[name] = build;
@@ -42,19 +39,17 @@ namespace UnityEngine.SceneManagement
         /// <summary>Takes effect at the end of the frame.</summary>
         public static AsyncOperation LoadSceneAsync(string name)
         {
-            var operation = new AsyncOperation();
-            pending = (name, operation);
-            return operation;
+            pending = name;
+            return new AsyncOperation();
         }
 
         internal static void LoadPending()
         {
-            if (pending.HasValue)
+            if (pending != null)
             {
-                var (name, operation) = pending.Value;
+                string name = pending;
                 pending = null;
                 Load(name);
-                operation.isDone = true;
             }
         }
 
