@@ -63,7 +63,7 @@ namespace Parse
         public ErrorCode Code { get; }
     }
 
-    /// <summary>Keeps the configuration it is given; there is no network, so no address is used.</summary>
+    /// <summary>There is no network: the configuration and its address are not used.</summary>
     public class ParseClient
     {
         public class Configuration
@@ -73,11 +73,8 @@ namespace Parse
             public string Server { get; set; }
         }
 
-        public static Configuration CurrentConfiguration { get; private set; }
-
         public static void Initialize(Configuration configuration)
         {
-            CurrentConfiguration = configuration;
         }
     }
 
@@ -85,7 +82,6 @@ namespace Parse
     public class ParseInitializeBehaviour : UnityEngine.MonoBehaviour
     {
         public string applicationID;
-        public string dotnetKey;
 
         public virtual void Awake()
         {

@@ -38,8 +38,8 @@ namespace Parse
         public List<ObjectRecord> Objects = new List<ObjectRecord>();
     }
 
-    /// <summary>The in-process server. Only Reset is public (for tests of the in-memory server).</summary>
-    public static class ParseServer
+    /// <summary>The in-process server.</summary>
+    internal static class ParseServer
     {
         const string StoreSetting = "PARSE_STANDIN_STORE";
         static readonly object Gate = new object();
@@ -49,13 +49,6 @@ namespace Parse
             Formatting = Formatting.Indented,
         };
         static ServerData memory = new ServerData();
-
-        /// <summary>Forgets everything the in-memory server holds (as if the server restarted).</summary>
-        public static void Reset()
-        {
-            lock (Gate)
-                memory = new ServerData();
-        }
 
         /// <summary>A network-like call: runs on the thread pool; any failure is a ParseException.</summary>
         internal static Task<T> Call<T>(Func<T> body)
