@@ -24,16 +24,9 @@ namespace Facebook.Unity
         string RawResult { get; }
     }
 
-    public interface ILoginResult : IResult { AccessToken AccessToken { get; } }
+    public interface ILoginResult : IResult { }
 
     public interface IGraphResult : IResult { Texture2D Texture { get; } }
-
-    public class AccessToken
-    {
-        public AccessToken(string userId, string tokenString) { UserId = userId; TokenString = tokenString; }
-        public string UserId { get; }
-        public string TokenString { get; }
-    }
 
     internal class Result : ILoginResult, IGraphResult
     {
@@ -41,7 +34,6 @@ namespace Facebook.Unity
         public bool Cancelled { get; set; }
         public IDictionary<string, object> ResultDictionary { get; set; } = new Dictionary<string, object>();
         public string RawResult { get; set; } = "{}";
-        public AccessToken AccessToken { get; set; }
         public Texture2D Texture { get; set; }
 
         public static Result Of(IDictionary<string, object> dictionary)
@@ -100,7 +92,6 @@ namespace Facebook.Unity
                 userName = me.Value;
                 string token = "standin-token-" + userId;
                 result = Result.Of(new Dictionary<string, object> { { "user_id", userId }, { "access_token", token } });
-                result.AccessToken = new AccessToken(userId, token);
                 Debug.Log("[Facebook stand-in] logged in as " + userName + " (" + userId + ") with " + friends.Count + " friend(s).");
             }
             if (callback != null) callback(result);
