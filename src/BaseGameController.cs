@@ -171,32 +171,31 @@ public abstract class BaseGameController : MonoBehaviour
     }
 
     /// <summary>
-    /// Each call advances the plan. Currency is awarded even after the plan is exhausted and wave
-    /// is null.
+    /// Each call advances the plan. Currency is awarded only when the plan still has a wave.
     /// </summary>
     public void SpawnAnotherWave(bool startCooldown)
     {
         CreepWave wave = LevelSpawnPlan.NextWave();
-        if (wave != null)
-        {
-            CurrentWaveNumber++;
-            StartCoroutine(SpawnWave(wave));
-        }
         if (startCooldown)
         {
 		    gui.SetSpawnOnCooldown(Constants.SpawnCooldown);
         }
-        if (LastWaveTime != DateTime.MinValue)
+        if (wave != null)
         {
-            int secondsSinceLastWave = (int)((DateTime.Now - LastWaveTime).TotalSeconds);
-            // Calling the next wave early gives a bonus that shrinks linearly to zero over 60
-            // seconds. Example: 30 s gives a factor of (100 - 50) / 100 = 0.5. The very first wave
-            // gives no bonus.
-            float factor = (100 - Mathf.Clamp((secondsSinceLastWave * 1.66666666f), 0, 100)) / 100;
-            AwardSP((int)(Constants.BaseSpawnWaveSPReward * factor));
+            CurrentWaveNumber++;
+            StartCoroutine(SpawnWave(wave));
+            if (LastWaveTime != DateTime.MinValue)
+            {
+                int secondsSinceLastWave = (int)((DateTime.Now - LastWaveTime).TotalSeconds);
+                // Calling the next wave early gives a bonus that shrinks linearly to zero over 60
+                // seconds. Example: 30 s gives a factor of (100 - 50) / 100 = 0.5. The very first wave
+                // gives no bonus.
+                float factor = (100 - Mathf.Clamp((secondsSinceLastWave * 1.66666666f), 0, 100)) / 100;
+                AwardSP((int)(Constants.BaseSpawnWaveSPReward * factor));
+            }
+            LastWaveTime = DateTime.Now;
+            AwardIGC(Constants.BaseSpawnWaveIGCReward);
         }
-        LastWaveTime = DateTime.Now;
-        AwardIGC(Constants.BaseSpawnWaveIGCReward);
     }
 
     IEnumerator SpawnWave(CreepWave wave)

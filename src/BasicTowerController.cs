@@ -7,7 +7,7 @@ public class BasicTowerController : TowerController
 
     /// <summary>
     /// Stats are set after base.Start, so these upgrade base values override anything the base
-    /// class sets there.
+    /// class sets there; the trigger is then sized again to the upgraded FireRange.
     /// </summary>
     public override void Start()
     {
@@ -16,5 +16,6 @@ public class BasicTowerController : TowerController
         FireRange = GameUpgradesManager.GetBasicTowerFireRange().BaseValue;
         FireRateBase = GameUpgradesManager.GetBasicTowerFireRate().BaseValue;
         ProjectileSpeed = GameUpgradesManager.GetBasicTowerProjectileSpeed().BaseValue;
+        GetComponent<CircleCollider2D>().radius = FireRange;
     }
 }

@@ -857,9 +857,7 @@ public class GUIController : MonoBehaviour
 
             PauseGame();
 
-            // gameOverResult is dereferenced here before the null check below, so a null result
-            // throws before that check is reached.
-            StartCoroutine(ShowScoreAndOgc(gameController.ScorePoints, FinalScoreText, gameOverResult.OGCAwarded, OGCAwardedText));
+            StartCoroutine(ShowScoreAndOgc(gameController.ScorePoints, FinalScoreText, gameOverResult != null ? gameOverResult.OGCAwarded : 0, OGCAwardedText));
 
             if (gameOverResult != null)
             {

@@ -5,11 +5,13 @@ using UnityEngine;
 public class MissileTowerController : TowerController
 {
     /// <summary>
-    /// Each upgrade adds 0.5 world units to the fire range.
+    /// Each upgrade adds another 0.5 world units to the fire range, on top of the base class's
+    /// 0.5, and sizes the trigger to match.
     /// </summary>
     public override void UpgradeExtension()
     {
         FireRange += 0.5f;
+        GetComponent<CircleCollider2D>().radius = FireRange;
     }
 
     public override void Start()
@@ -19,6 +21,7 @@ public class MissileTowerController : TowerController
         ProjectileSpeed = GameUpgradesManager.GetMissileTowerProjectileSpeed().BaseValue;
         FireRange = GameUpgradesManager.GetMissileTowerFireRange().BaseValue;
         FireRateBase = GameUpgradesManager.GetMissileTowerFireRate().BaseValue;
+        GetComponent<CircleCollider2D>().radius = FireRange;
     }
 
     public override IEnumerator FireAtTarget(GameObject target)

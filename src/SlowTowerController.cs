@@ -98,5 +98,6 @@ public class SlowTowerController : TowerController
         base.Start();
         SlowEfficiency = GameUpgradesManager.GetSlowTowerSlowEfficiency().BaseValue;
         FireRange = GameUpgradesManager.GetSlowTowerSlowRange().BaseValue;
+        GetComponent<CircleCollider2D>().radius = FireRange;
     }
 }

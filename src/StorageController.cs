@@ -8,6 +8,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Linq;
 using System.Security.Cryptography;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System;
 
@@ -42,8 +43,10 @@ public class StorageController : MonoBehaviour
 
     /// <summary>
     /// Returns the stored player data only when its hash file matches; in every other case deletes
-    /// both files and returns new data that has already been saved once.
+    /// both files and returns new data that has already been saved once. Synchronized with
+    /// SavePlayerDataAsJson, so a read never falls between the writes of the two files.
     /// </summary>
+    [MethodImpl(MethodImplOptions.Synchronized)]
     public static PlayerData LoadPlayerData(string facebookName = null)
     {
         try
@@ -191,10 +194,11 @@ public class StorageController : MonoBehaviour
                 PlayerData localPlayerData = LoadPlayerData();
                 localPlayerData.FacebookName = FacebookName;
                 localPlayerData.FacebookId = FacebookId;
-                // there is no player data with the same FacebookId, save it online
+                // there is no player data with the same FacebookId, save it locally and online
                 if (onlinePlayerData == null) {
-                    Debug.Log("No online player data, sending local data online...");
-                    SaveOnline(localPlayerData);
+                    Debug.Log("No online player data, saving both locally and online...");
+                    Save(localPlayerData, true);
+                    Leaderboards.UpdateGameData(null, FacebookId);
                 } else {
                     Debug.Log("Found player data with same FacebookId, merging...");
                     try {
@@ -244,6 +248,7 @@ public class StorageController : MonoBehaviour
                         }
                         // save memory locally and online
                         Save(localPlayerData, true);
+                        Leaderboards.UpdateGameData(null, FacebookId);
                     }
                     catch (Exception e) {
                         Debug.LogError(e.Message);
@@ -364,10 +369,12 @@ public class StorageController : MonoBehaviour
     }
     
     /// <summary>
-    /// The hash is computed over the same string that was written, so both files stay consistent; a
-    /// failure after the first write leaves a data file whose hash no longer matches and is reset
-    /// on next load.
+    /// The hash is computed over the same string that was written, and LoadPlayerData cannot run
+    /// between the two writes (both are synchronized), so both files stay consistent; a failure
+    /// after the first write leaves a data file whose hash no longer matches and is reset on next
+    /// load.
     /// </summary>
+    [MethodImpl(MethodImplOptions.Synchronized)]
     private static void SavePlayerDataAsJson(PlayerData playerData) {
         try
         {

@@ -161,8 +161,8 @@ public class TowerDragAndDropHandler : MonoBehaviour, IBeginDragHandler, IDragHa
 
     public void OnEndDrag(PointerEventData eventData)
     {
-        // On an invalid drop the tower is destroyed with no charge and the camera stays
-        // unscrollable. A valid drop sets IsPlaced before the charge and the grid refresh.
+        // On an invalid drop the tower is destroyed with no charge. A valid drop sets IsPlaced
+        // before the charge and the grid refresh. Either way the camera scrolls again.
         if(button.IsInteractable() && DraggedItem != null)
         {
             if(towerService.GetTowerPositionStatus(DraggedItem) != TowerPositionStatus.OK)
@@ -176,7 +176,6 @@ public class TowerDragAndDropHandler : MonoBehaviour, IBeginDragHandler, IDragHa
                 TowerController towerController = DraggedItem.GetComponent<TowerController>();
                 UpdateMaterial(DraggedItem.transform, StandardMaterial);
                 towerController.IsPlaced = true;
-                mainCameraCommonController.SetScrollable();
 
                 // Spending is a negative award. The game controller is relied on to stop the price
                 // being deducted twice.
@@ -184,6 +183,7 @@ public class TowerDragAndDropHandler : MonoBehaviour, IBeginDragHandler, IDragHa
                 gridService.RefreshGrid();
             }
             DraggedItem = null;
+            mainCameraCommonController.SetScrollable();
         }
         towerSelector.CanSelect = true;
     }
