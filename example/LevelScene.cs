@@ -55,8 +55,9 @@ static class LevelScene
         ui.SellPriceText = Build.Text("SellPriceText", Build.Button("SellButton", towerPanel, ui.SellSelectedTower).transform);
 
         GameObject pauseMenu = Build.Object("PauseMenu", gui).Inactive();
-        Build.Button("PauseButton", gui, uiController.PauseGame, () => pauseMenu.SetActive(true));
-        Build.Button("ResumeButton", pauseMenu.transform, uiController.PauseGame, () => pauseMenu.SetActive(false));
+        // PauseGame toggles, so the menu shows while the game is paused.
+        Build.Button("PauseButton", gui, uiController.PauseGame, () => pauseMenu.SetActive(Time.timeScale == 0));
+        Build.Button("ResumeButton", pauseMenu.transform, uiController.PauseGame, () => pauseMenu.SetActive(Time.timeScale == 0));
         Build.Button("MuteButton", gui, uiController.Mute);
 
         GameObject gameOver = Build.Object("GameOverMenu", gui).Inactive();

@@ -58,8 +58,9 @@ public class Session
                 Drag(words[1], World(words[2], words[3]));
                 break;
             case "tap":
+                // The press, then a frame with the button up: no player clicks twice in one frame.
                 Input.PressMouse(Camera.main.WorldToScreenPoint(World(words[1], words[2])));
-                RunFrames(1);
+                RunFrames(2);
                 break;
             case "swipe":
                 Swipe(new Vector2(Number(words[1]), Number(words[2])));
@@ -80,7 +81,7 @@ public class Session
         return !Application.QuitRequested;
     }
 
-    /// <summary>Carries out the lines and returns what they printed.</summary>
+    /// <summary>Carries out the lines until the end of input or a quit.</summary>
     public void Run(TextReader input)
     {
         string line;
@@ -164,6 +165,8 @@ public class Session
             output.WriteLine(name + " is off");
             return;
         }
+        // The engine handles input in Update, after the Start of objects made in the last frame.
+        Engine.StartPending();
         try
         {
             button.onClick.Invoke();
@@ -198,6 +201,7 @@ public class Session
         }
         Input.mousePosition = Camera.main.WorldToScreenPoint(to);
         var pointer = new PointerEventData(EventSystem.current);
+        Engine.StartPending();
         foreach (IBeginDragHandler handler in dragged.GetComponents<IBeginDragHandler>())
         {
             handler.OnBeginDrag(pointer);

@@ -1,4 +1,5 @@
 using Grid;
+using System.Collections;
 using UnityEngine;
 
 public class GhostTowerController : MonoBehaviour
@@ -43,12 +44,21 @@ public class GhostTowerController : MonoBehaviour
             // the click.
             if(Input.GetMouseButtonDown(0) && towerPositionStatus == TowerPositionStatus.OK)
             {
-                Instantiate(towerPrefab, transform.position, Quaternion.identity);
-                // The grid is refreshed after every placement so that the new tower is included in
-                // later placement checks.
-                nodeGridService.RefreshGrid();
+                StartCoroutine(PlaceTower(Instantiate(towerPrefab, transform.position, Quaternion.identity)));
             }
         }
+    }
+
+    /// <summary>
+    /// TowerController.Start leaves a new tower unplaced, so it is marked placed a frame later,
+    /// after its Start. The grid is refreshed after every placement so that the new tower is
+    /// included in later placement checks.
+    /// </summary>
+    private IEnumerator PlaceTower(TowerController tower)
+    {
+        yield return null;
+        tower.IsPlaced = true;
+        nodeGridService.RefreshGrid();
     }
 
     private void ShowGhostTowerAtCursor()

@@ -30,9 +30,7 @@ public class LaserTargetController : MonoBehaviour , IBeginDragHandler, IDragHan
             var t = Input.GetTouch(0);
             if (t.phase == TouchPhase.Began)
             {
-                // Camera.current can be null outside rendering callbacks, while the other methods
-                // use Camera.main.
-                Vector2 pt = Camera.current.ScreenToWorldPoint(t.position);
+                Vector2 pt = Camera.main.ScreenToWorldPoint(t.position);
                 RaycastHit2D hit = Physics2D.Raycast(pt, Vector2.zero);
                 if(hit && hit.transform.gameObject == this.gameObject) OnBeginDrag(new PointerEventData(EventSystem.current));
             }

@@ -5,7 +5,6 @@
 // Plain; not the real package; written from the main menu's calls.
 using System;
 using System.Collections.Generic;
-using Newtonsoft.Json;
 using UnityEngine;
 
 namespace Facebook.Unity
@@ -14,14 +13,12 @@ namespace Facebook.Unity
 
     public delegate void FacebookDelegate<T>(T result) where T : IResult;
 
-    public enum HttpMethod { GET, POST, DELETE }
+    public enum HttpMethod { GET }
 
     public interface IResult
     {
         string Error { get; }
-        bool Cancelled { get; }
         IDictionary<string, object> ResultDictionary { get; }
-        string RawResult { get; }
     }
 
     public interface ILoginResult : IResult { }
@@ -31,21 +28,12 @@ namespace Facebook.Unity
     internal class Result : ILoginResult, IGraphResult
     {
         public string Error { get; set; }
-        public bool Cancelled { get; set; }
         public IDictionary<string, object> ResultDictionary { get; set; } = new Dictionary<string, object>();
-        public string RawResult { get; set; } = "{}";
         public Texture2D Texture { get; set; }
-
-        public static Result Of(IDictionary<string, object> dictionary)
-        {
-            return new Result { ResultDictionary = dictionary, RawResult = JsonConvert.SerializeObject(dictionary) };
-        }
 
         public static Result Failed(string error)
         {
-            Result result = Of(new Dictionary<string, object> { { "error", error } });
-            result.Error = error;
-            return result;
+            return new Result { Error = error, ResultDictionary = new Dictionary<string, object> { { "error", error } } };
         }
     }
 
@@ -76,8 +64,7 @@ namespace Facebook.Unity
             else if (string.IsNullOrWhiteSpace(user))
             {
                 userId = null;
-                result = Result.Of(new Dictionary<string, object> { { "cancelled", true } });
-                result.Cancelled = true;
+                result = new Result();
                 Debug.Log("[Facebook stand-in] login cancelled (FACEBOOK_STANDIN_USER is not set).");
             }
             else
@@ -90,8 +77,7 @@ namespace Facebook.Unity
                 }
                 userId = me.Key;
                 userName = me.Value;
-                string token = "standin-token-" + userId;
-                result = Result.Of(new Dictionary<string, object> { { "user_id", userId }, { "access_token", token } });
+                result = new Result();
                 Debug.Log("[Facebook stand-in] logged in as " + userName + " (" + userId + ") with " + friends.Count + " friend(s).");
             }
             if (callback != null) callback(result);
@@ -112,14 +98,14 @@ namespace Facebook.Unity
                 {
                     data.Add(new Dictionary<string, object> { { "id", friend.Key }, { "name", friend.Value } });
                 }
-                result = Result.Of(new Dictionary<string, object> {
+                result = new Result { ResultDictionary = new Dictionary<string, object> {
                     { "id", userId },
                     { "name", userName },
-                    { "friends", new Dictionary<string, object> { { "data", data } } } });
+                    { "friends", new Dictionary<string, object> { { "data", data } } } } };
             }
             else if (method == HttpMethod.GET && query.StartsWith("/me/picture"))
             {
-                result = Result.Of(new Dictionary<string, object>());
+                result = new Result();
                 result.Texture = new Texture2D(QueryInt(query, "width", 148), QueryInt(query, "height", 148));
             }
             else

@@ -21,8 +21,7 @@ namespace Parse
     [AttributeUsage(AttributeTargets.Property)]
     public sealed class ParseFieldNameAttribute : Attribute
     {
-        public ParseFieldNameAttribute(string fieldName) { FieldName = fieldName; }
-        public string FieldName { get; }
+        public ParseFieldNameAttribute(string fieldName) { }
     }
 
     /// <summary>Access list of an object: kept with it on the server (as its owner's id), not enforced.</summary>
@@ -39,19 +38,11 @@ namespace Parse
         public enum ErrorCode
         {
             OtherCause = -1,
-            InternalServerError = 1,
-            ConnectionFailed = 100,
             ObjectNotFound = 101,
-            InvalidQuery = 102,
-            InvalidClassName = 103,
-            MissingObjectId = 104,
-            InvalidPointer = 106,
-            NotInitialized = 109,
             ScriptFailed = 141,
             UsernameMissing = 200,
             PasswordMissing = 201,
             UsernameTaken = 202,
-            SessionMissing = 206,
             InvalidSessionToken = 209,
         }
 

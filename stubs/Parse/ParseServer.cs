@@ -1,7 +1,8 @@
 // Stand-in for the game's Parse server (the hosted backend behind the Parse .NET SDK): the store of
 // users (with password hashes and session tokens) and saved objects (class name, object id, fields,
-// ACL owner). In memory, or, when the PARSE_STANDIN_STORE setting names a JSON file, in that file
-// (read before and written after each operation, locked meanwhile), so separate runs share it.
+// ACL owner). In the JSON file that the PARSE_STANDIN_STORE setting names, else ParseServer.json in
+// the data folder, beside the device's signed-in user (read before and written after each
+// operation, locked meanwhile), so separate runs share it.
 // Not the real server; written from the game's calls.
 using System;
 using System.Collections.Generic;
@@ -48,7 +49,6 @@ namespace Parse
             DateParseHandling = DateParseHandling.None,
             Formatting = Formatting.Indented,
         };
-        static ServerData memory = new ServerData();
 
         /// <summary>A network-like call: runs on the thread pool; any failure is a ParseException.</summary>
         internal static Task<T> Call<T>(Func<T> body)
@@ -70,14 +70,14 @@ namespace Parse
             });
         }
 
-        /// <summary>Runs one operation on the data under the lock; with a store file, loads and saves it around.</summary>
+        /// <summary>Runs one operation on the data under the lock; loads and saves the store file around it.</summary>
         internal static T Run<T>(bool modifies, Func<ServerData, T> operation)
         {
             lock (Gate)
             {
                 string path = Environment.GetEnvironmentVariable(StoreSetting);
                 if (string.IsNullOrEmpty(path))
-                    return operation(memory);
+                    path = Path.Combine(UnityEngine.Application.persistentDataPath, "ParseServer.json");
                 using (FileStream stream = OpenExclusive(path))
                 {
                     string text = new StreamReader(stream, Encoding.UTF8).ReadToEnd();

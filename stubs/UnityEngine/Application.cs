@@ -8,7 +8,7 @@ using Newtonsoft.Json;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXPlayer, WindowsPlayer, LinuxPlayer, IPhonePlayer, Android }
+    public enum RuntimePlatform { LinuxPlayer, Android }
 
     public static class Application
     {
@@ -39,8 +39,9 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; private set; }
-        public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
+        // Kept in doubles: a float clock loses whole frames after a few hundred seconds.
+        public static double time { get; private set; }
+        public static double unscaledTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
 
         internal static void Advance(float seconds)
@@ -81,7 +82,6 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue = 0f) =>
             Read().TryGetValue(key, out object v) && (v is double || v is long) ? Convert.ToSingle(v) : defaultValue;
         public static void SetInt(string key, int value) => Write(key, value);
-        public static void SetFloat(string key, float value) => Write(key, (double)value);
     }
 
     public static class Resources
@@ -91,7 +91,7 @@ namespace UnityEngine
             Engine.AllObjects().SelectMany(g => g.components).OfType<T>().ToArray();
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Stationary, Ended }
 
     public struct Touch
     {

@@ -17,7 +17,7 @@ namespace UnityEngine
         private static readonly List<GameObject> objects = new List<GameObject>();
         private static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        private static readonly List<(Object target, float at)> pendingDestroys = new List<(Object, float)>();
+        private static readonly List<(Object target, double at)> pendingDestroys = new List<(Object, double)>();
         private static readonly HashSet<Object> beingDestroyed = new HashSet<Object>();
         private static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         private static Dictionary<long, (Collider2D a, Collider2D b)> contacts = new Dictionary<long, (Collider2D, Collider2D)>();
@@ -184,14 +184,7 @@ namespace UnityEngine
             InFrame = true;
             frame++;
             Time.Advance(seconds);
-            foreach (MonoBehaviour behaviour in behaviours.ToList())
-            {
-                if (Runs(behaviour) && !behaviour.started)
-                {
-                    behaviour.started = true;
-                    Send(behaviour, "Start");
-                }
-            }
+            StartPending();
             SendToStarted("FixedUpdate");
             Physics2D.Step(DetectContacts());
             SendToStarted("Update");
@@ -222,6 +215,19 @@ namespace UnityEngine
             Input.EndFrame();
             InFrame = false;
             SceneManager.LoadPending();
+        }
+
+        /// <summary>Start for the components made since the last frame; the example calls it before input.</summary>
+        public static void StartPending()
+        {
+            foreach (MonoBehaviour behaviour in behaviours.ToList())
+            {
+                if (Runs(behaviour) && !behaviour.started)
+                {
+                    behaviour.started = true;
+                    Send(behaviour, "Start");
+                }
+            }
         }
 
         private static void SendToStarted(string message)

@@ -62,8 +62,6 @@ namespace UnityEngine
         internal bool isPrefab;
         private bool active = true;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -228,14 +226,13 @@ namespace UnityEngine
         internal bool started;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-        public void StopAllCoroutines() => Engine.StopCoroutines(this);
     }
 
     public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal float resumeAt;
+        internal double resumeAt;
         internal bool realtime;
         internal int yieldedFrame;
         internal Coroutine waitingFor;

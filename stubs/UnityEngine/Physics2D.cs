@@ -36,13 +36,13 @@ namespace UnityEngine
             }
             if (this is CircleCollider2D circle)
             {
-                return circle.TouchesBox(other.bounds);
+                return circle.TouchesBox((BoxCollider2D)other);
             }
             if (other is CircleCollider2D otherCircle)
             {
-                return otherCircle.TouchesBox(bounds);
+                return otherCircle.TouchesBox((BoxCollider2D)this);
             }
-            return bounds.Intersects(other.bounds);
+            return ((BoxCollider2D)this).OverlapsBox((BoxCollider2D)other);
         }
 
         internal float Area => bounds.size.x * bounds.size.y;
@@ -64,7 +64,39 @@ namespace UnityEngine
             }
         }
 
-        internal override bool Contains(Vector2 point) => bounds.Contains(point);
+        internal Vector2 HalfSize => new Vector2(size.x * Scale.x / 2, size.y * Scale.y / 2);
+
+        /// <summary>The box's own axes, turned with it.</summary>
+        private Vector2[] Axes
+        {
+            get
+            {
+                float angle = transform.rotation.eulerAngles.z * Mathf.Deg2Rad;
+                return new[] { new Vector2(Mathf.Cos(angle), Mathf.Sin(angle)), new Vector2(-Mathf.Sin(angle), Mathf.Cos(angle)) };
+            }
+        }
+
+        private static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
+
+        /// <summary>A world point in the box's turned frame, from its centre.</summary>
+        internal Vector2 ToLocal(Vector2 point)
+        {
+            Vector2 d = point - Center;
+            return new Vector2(Dot(d, Axes[0]), Dot(d, Axes[1]));
+        }
+
+        internal override bool Contains(Vector2 point)
+        {
+            Vector2 p = ToLocal(point);
+            return Math.Abs(p.x) <= HalfSize.x && Math.Abs(p.y) <= HalfSize.y;
+        }
+
+        private float Reach(Vector2 axis) =>
+            HalfSize.x * Math.Abs(Dot(Axes[0], axis)) + HalfSize.y * Math.Abs(Dot(Axes[1], axis));
+
+        /// <summary>Two turned boxes overlap unless one of their four axes separates them.</summary>
+        internal bool OverlapsBox(BoxCollider2D other) =>
+            Axes.Concat(other.Axes).All(axis => Math.Abs(Dot(other.Center - Center, axis)) <= Reach(axis) + other.Reach(axis));
     }
 
     public class CircleCollider2D : Collider2D
@@ -77,10 +109,11 @@ namespace UnityEngine
 
         internal override bool Contains(Vector2 point) => (point - Center).sqrMagnitude <= WorldRadius * WorldRadius;
 
-        internal bool TouchesBox(Bounds box)
+        /// <summary>Tested in the box's turned frame.</summary>
+        internal bool TouchesBox(BoxCollider2D box)
         {
-            Vector2 c = Center;
-            var closest = new Vector2(Mathf.Clamp(c.x, box.min.x, box.max.x), Mathf.Clamp(c.y, box.min.y, box.max.y));
+            Vector2 c = box.ToLocal(Center), half = box.HalfSize;
+            var closest = new Vector2(Mathf.Clamp(c.x, -half.x, half.x), Mathf.Clamp(c.y, -half.y, half.y));
             return (closest - c).sqrMagnitude <= WorldRadius * WorldRadius;
         }
     }

@@ -24,8 +24,6 @@ namespace UnityEngine
             }
         }
 
-        public static Camera current => main;
-
         public float aspect => Screen.width / (float)Screen.height;
 
         private float UnitsPerPixel => 2 * orthographicSize / Screen.height;

@@ -10,9 +10,7 @@ using UnityEngine.UI;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-
-    public enum PurchaseFailureReason { PurchasingUnavailable, ProductUnavailable, UserCancelled, PaymentDeclined, Unknown }
+    public enum ProductType { Consumable, NonConsumable }
 
     public class ProductCatalogItem
     {
@@ -46,9 +44,8 @@ namespace UnityEngine.Purchasing
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
+        public ProductDefinition(string id) { this.id = id; }
         public string id { get; }
-        public ProductType type { get; }
     }
 
     public class Product
@@ -64,12 +61,10 @@ namespace UnityEngine.Purchasing
         public enum ButtonType { Purchase, Restore }
 
         [Serializable] public class OnPurchaseCompletedEvent : UnityEvent<Product> { }
-        [Serializable] public class OnPurchaseFailedEvent : UnityEvent<Product, PurchaseFailureReason> { }
 
         public string productId;
         public ButtonType buttonType = ButtonType.Purchase;
         public OnPurchaseCompletedEvent onPurchaseComplete = new OnPurchaseCompletedEvent();
-        public OnPurchaseFailedEvent onPurchaseFailed = new OnPurchaseFailedEvent();
 
         private void Start()
         {
@@ -84,8 +79,7 @@ namespace UnityEngine.Purchasing
                 Debug.Log("[IAP stand-in] restore: the store has no purchases to restore; nothing restored.");
                 return;
             }
-            Debug.Log("[IAP stand-in] purchase of '" + productId + "': the store answered UNPAID (PaymentDeclined); nothing granted.");
-            onPurchaseFailed.Invoke(MakeProduct(), PurchaseFailureReason.PaymentDeclined);
+            Debug.Log("[IAP stand-in] purchase of '" + productId + "': the store answered UNPAID (payment declined); nothing granted.");
         }
 
         /// <summary>For tests only: completes a purchase of productId and fires onPurchaseComplete.
@@ -93,17 +87,7 @@ namespace UnityEngine.Purchasing
         public void CompletePurchaseForTest()
         {
             Debug.Log("[IAP stand-in] purchase of '" + productId + "' completed by a test.");
-            onPurchaseComplete.Invoke(MakeProduct());
-        }
-
-        private Product MakeProduct()
-        {
-            ProductType type = ProductType.Consumable;
-            foreach (ProductCatalogItem item in ProductCatalog.LoadDefaultCatalog().allProducts)
-            {
-                if (item.id == productId) type = item.type;
-            }
-            return new Product(new ProductDefinition(productId, type));
+            onPurchaseComplete.Invoke(new Product(new ProductDefinition(productId)));
         }
     }
 }
