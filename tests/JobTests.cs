@@ -92,6 +92,18 @@ public class JobTests : GameTest
     }
 
     [Fact]
+    public void TheTutorialShowsTheGameOverMenuWhenItsLivesRunOut()
+    {
+        Play("click TutorialButton", "click NextButton", "click NextButton");
+        UnityEngine.Object.FindObjectOfType<BaseGameController>().CurrentHealth = 1;
+        Play("wait 21");
+        Assert.Equal("0", Text(Screen(), "LifeText"));
+        Assert.NotNull(Text(Screen(), "FinalScoreText"));
+        Play("click MainMenuButton", "wait 0.1");
+        Assert.StartsWith("scene " + Constants.MainMenuSceneName, Screen());
+    }
+
+    [Fact]
     public void TowersAreBuiltForTheirPriceWhereTheyLeaveThePathOpen()
     {
         StartLevel1();
@@ -102,6 +114,9 @@ public class JobTests : GameTest
         Play("drag BuildBasicTowerButton -3 2");
         Assert.Equal(150, Number("MoneyText"));
         Assert.Single(UnityEngine.Object.FindObjectsOfType<BasicTowerController>());
+        // A refused drop leaves the camera scrollable.
+        Play("swipe -300 0");
+        Assert.True(Camera.main.transform.position.x > 0);
     }
 
     [Fact]
@@ -207,6 +222,8 @@ public class JobTests : GameTest
         Assert.Equal(1f, Time.timeScale);
 
         int ads = Advertisement.ShownCount;
+        Play("click PauseButton", "click PauseButton", "click ResumeButton");
+        Assert.Equal(1f, Time.timeScale);
         Play("click PauseButton", "click ResumeButton", "click SpawnButton", "wait 30", "click SpawnButton", "wait 40", "click MainMenuButton", "wait 0.1");
         Assert.StartsWith("scene " + Constants.MainMenuSceneName, Screen());
         Assert.Equal(ads + 1, Advertisement.ShownCount);
@@ -307,8 +324,11 @@ public class JobTests : GameTest
         Environment.SetEnvironmentVariable("FACEBOOK_STANDIN_USER", "100:Ann Example");
         Environment.SetEnvironmentVariable("FACEBOOK_STANDIN_FRIENDS", "200:Bob Friend");
         Change(data => { data.FrenzyPowerUpsCount = 7; data.LevelProgress.Level05Available = true; });
+        StorageController.SaveGameScore(new GameScore { level = Constants.Level02SceneName, Score = 70 });
+        StorageController.SaveOnline(Save);
         Play("click FacebookLoginButton", "wait 0.1");
         Assert.NotNull(UnityEngine.Object.FindObjectOfType<MainMenuController>().ProfilePictureImage.sprite);
+        Assert.Equal("100", Save.FacebookId);
 
         StartDevice("device3");
         Environment.SetEnvironmentVariable("FACEBOOK_STANDIN_USER", "300:Cy Stranger");
@@ -325,6 +345,13 @@ public class JobTests : GameTest
         Play("click StandingsButton", "click RefreshStandingsButton");
         Assert.Equal(2, Leaderboards.LoadGlobalLeaderboard(true).Count);
         Assert.Equal(3, Leaderboards.LoadGlobalLeaderboard(false).Count);
+        // The first device's score from before its login is on the friends' board.
+        Assert.Equal(70, Leaderboards.LoadLevelLeaderboard(Constants.Level02SceneName, true).Single().Score);
+
+        // The first device keeps its id, so it syncs with its own record instead of merging again.
+        StartDevice("device1");
+        Play("click FacebookLoginButton", "wait 0.1");
+        Assert.Equal("7", Text(Screen(), "FrenzyCountText"));
     }
 
     [Fact]
@@ -380,12 +407,13 @@ public class JobTests : GameTest
     public void ThePrototypeSpawnsCountsKillsPlacesAndUpgrades()
     {
         StartDevice("device1", Scenes.PrototypeSceneName);
-        Play("click SpawnButton", "wait 5");
-        Assert.True(Number("KilledCreepsCountText") >= 3);
-        Play("tap 0 1", "wait 0.1");
-        TowerController tower = UnityEngine.Object.FindObjectOfType<TowerController>();
+        Play("tap 0 0", "tap -3.5 3", "tap 9.5 0", "click SpawnButton", "wait 12");
+        TowerController tower = Assert.Single(UnityEngine.Object.FindObjectsOfType<TowerController>());
         Assert.Equal(1, tower.TowerLevel);
-        Play("tap 0 1");
+        // Ten creeps spawned: the tower kills some, the others get through.
+        Assert.InRange(Number("KilledCreepsCountText"), 1, 9);
+        Play("tap 0 0");
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<TowerController>());
         Assert.Equal(2, tower.TowerLevel);
     }
 }

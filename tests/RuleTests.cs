@@ -82,6 +82,77 @@ public class RuleTests : GameTest
         Assert.Equal(11, game.CalculateOGC());
         Change(data => data.ConversionRatioProductOwned = true);
         Assert.Equal(22, game.CalculateOGC());
+
+        // A call past the last wave pays nothing.
+        for (int wave = 3; wave <= 15; wave++)
+        {
+            game.SpawnAnotherWave(false);
+        }
+        int money = game.IGC, score = game.ScorePoints;
+        game.SpawnAnotherWave(false);
+        Assert.Equal(money, game.IGC);
+        Assert.Equal(score, game.ScorePoints);
+    }
+
+    [Fact]
+    public void ATowersTriggerFollowsItsRangeAfterBoughtAndInLevelUpgrades()
+    {
+        Change(data =>
+        {
+            data.TowerUpgrades.BasicTower.FireRangeUpgradeLevel = 2;
+            data.TowerUpgrades.SlowTower.SlowRangeUpgradeLevel = 2;
+            data.TowerUpgrades.MissileTower.FireRangeUpgradeLevel = 2;
+        });
+        StartLevel1();
+        UnityEngine.Object.FindObjectOfType<BaseGameController>().AwardIGC(100);
+        Play("drag BuildBasicTowerButton -5 -4", "drag BuildSlowTowerButton -2 -4", "drag BuildMissileTowerButton 2 4", "wait 0.1");
+        var towers = UnityEngine.Object.FindObjectsOfType<TowerController>();
+        Assert.Equal(3, towers.Length);
+        Assert.All(towers, t => Assert.Equal(t.FireRange, t.GetComponent<CircleCollider2D>().radius));
+        Assert.Equal(GameUpgradesManager.GetSlowTowerSlowRange().BaseValue, UnityEngine.Object.FindObjectOfType<SlowTowerController>().FireRange);
+
+        var missile = UnityEngine.Object.FindObjectOfType<MissileTowerController>();
+        float range = missile.FireRange;
+        missile.UpgradeTower();
+        Assert.Equal(range + 1, missile.FireRange);
+        Assert.Equal(missile.FireRange, missile.GetComponent<CircleCollider2D>().radius);
+    }
+
+    [Fact]
+    public void ABombRightAfterTheCreepsAppearIsCounted()
+    {
+        Change(data =>
+        {
+            data.PowerUpsConfiguration.SlotOne = Constants.PowerUpType.bomb;
+            data.BombPowerUpsCount = 1;
+        });
+        StartLevel1();
+        Play("click SpawnButton");
+        for (int frame = 0; frame < 1000 && UnityEngine.Object.FindObjectOfType<CreepController>() == null; frame++)
+        {
+            Play("wait 0.016");
+        }
+        Play("click BombButton");
+        Assert.True(Off(Screen(), "BombButton"));
+        Assert.Equal(0, Save.BombPowerUpsCount);
+    }
+
+    [Fact]
+    public void TheSaveIsNeverReadBetweenTheWritesOfItsTwoFiles()
+    {
+        Change(data => data.OGCBalance = 500);
+        var writer = System.Threading.Tasks.Task.Run(() =>
+        {
+            for (int i = 0; i < 200; i++)
+            {
+                StorageController.Save(StorageController.LoadPlayerData());
+            }
+        });
+        while (!writer.IsCompleted)
+        {
+            Assert.Equal(500, StorageController.LoadPlayerData().OGCBalance);
+        }
+        writer.Wait();
     }
 
     [Fact]
