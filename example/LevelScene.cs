@@ -56,8 +56,9 @@ static class LevelScene
 
         GameObject pauseMenu = Build.Object("PauseMenu", gui).Inactive();
         // PauseGame toggles, so the menu shows while the game is paused.
-        Build.Button("PauseButton", gui, uiController.PauseGame, () => pauseMenu.SetActive(Time.timeScale == 0));
-        Build.Button("ResumeButton", pauseMenu.transform, uiController.PauseGame, () => pauseMenu.SetActive(Time.timeScale == 0));
+        UnityAction followPause = () => pauseMenu.SetActive(Time.timeScale == 0);
+        Build.Button("PauseButton", gui, uiController.PauseGame, followPause);
+        Build.Button("ResumeButton", pauseMenu.transform, uiController.PauseGame, followPause);
         Build.Button("MuteButton", gui, uiController.Mute);
 
         GameObject gameOver = Build.Object("GameOverMenu", gui).Inactive();

@@ -162,6 +162,8 @@ public static class Scenes
             c.SpeedBase = speed;
             c.SpeedAddition = 1;
             c.HP = hp;
+            // A level's SetWave sets the pool again, scaled by the wave.
+            c.HealthPool = c.OriginalHealthPool = hp;
             c.HealthBarReference = healthBar;
             c.MoneyAward = money;
             c.SPAward = score;
@@ -205,9 +207,8 @@ public static class Scenes
         Common(field.GameField, out CanvasScaler canvas);
         GameObject tower = Tower<BasicTowerController>("PrototypeTower", 50, 3, Projectile("BasicProjectile"), IgnoreRaycastLayer);
         tower.Add<ColliderRenderer>();
-        // The prototype's spawner sets no wave, so the prefab carries its health pool.
+        // The prototype's spawner sets no wave, so its creeps keep the prefab's health pool.
         GameObject creep = Creep("Creep", 1.5f, 3, 1, 10, HealthBar());
-        creep.GetComponent<CreepController>().HealthPool = creep.GetComponent<CreepController>().OriginalHealthPool = 3;
         var game = Build.Object("GameController").Add<GameController>(g =>
         {
             g.SpawnPoint = field.SpawnPoint;
