@@ -373,9 +373,8 @@ public abstract class BaseGameController : MonoBehaviour
     {
         CurrentHealth--;
         // Spreads a 75% penalty across all lives but the last. Example: StartHealth 5 lowers the
-        // factor by 0.1875 per life, to 0.25 after 4 losses. StartHealth 1 divides by zero and
-        // gives infinity.
-        scorePenalty -= 0.75f / (StartHealth - 1);
+        // factor by 0.1875 per life, to 0.25 after 4 losses. StartHealth 1 takes it all at once.
+        scorePenalty -= 0.75f / Math.Max(StartHealth - 1, 1);
     }
 
 	public string GetWaveCount ()

@@ -110,7 +110,7 @@ public class Leaderboards
 
     #region Serialize / Deserialize
     // saves leaderboard entries from the query result into json and saves this entire result to a file
-    private static void SaveLevelLeaderboardEntries(ParseLevelLeaderboardQueryResult data, String path)
+    private static void SaveLevelLeaderboardEntries(ParseLevelLeaderboardQueryResult data, String path, string level)
     {
         try
         {
@@ -134,12 +134,12 @@ public class Leaderboards
                 // replace last item in order to have only 10 items
                 leaderboardEntries.RemoveAt(9);
 
-                // Name and score come from local player data, not the server result. Score is
-                // GlobalScore even on a level board.
+                // Name and score come from local player data, not the server result: the best
+                // score on this level, the one the position was asked for.
                 PlayerData playerData = StorageController.LoadPlayerData(null);
                 leaderboardEntries.Add(new LeaderboardEntry { Position =  data.Position,
                                                               DisplayPlayerName = playerData.DisplayPlayerName,
-                                                              Score = playerData.GlobalScore,
+                                                              Score = playerData.GetLevelHighScore(level),
                                                               UserObjectId = ((ParseUser.CurrentUser == null) ? null : ParseUser.CurrentUser.ObjectId ) });
             }
 
@@ -156,12 +156,12 @@ public class Leaderboards
 
     public static void SaveLevelLeaderboard(ParseLevelLeaderboardQueryResult data, string level)
     {
-        SaveLevelLeaderboardEntries(data, String.Format(LevelLeaderboardPathJson, level));
+        SaveLevelLeaderboardEntries(data, String.Format(LevelLeaderboardPathJson, level), level);
     }
 
     public static void SaveLevelFriendsLeaderboard(ParseLevelLeaderboardQueryResult data, string level)
     {
-        SaveLevelLeaderboardEntries(data, String.Format(LevelFriendsLeaderboardPathJson, level));
+        SaveLevelLeaderboardEntries(data, String.Format(LevelFriendsLeaderboardPathJson, level), level);
     }
 
     // saves leaderboard entries from the query result into json and saves this entire result to a file

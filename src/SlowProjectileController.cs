@@ -23,9 +23,9 @@ public class SlowProjectileController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // The material is compared by name and set again when it differs, since reading .material
-        // yields an instance whose name may differ.
-        if(psRenderer.material.name != ProjectileMaterial.name)
+        // The shared material is compared, since reading .material would make a new instance
+        // with another name each frame.
+        if(psRenderer.sharedMaterial.name != ProjectileMaterial.name)
         {
             psRenderer.material = ProjectileMaterial;
         }

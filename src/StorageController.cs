@@ -593,9 +593,9 @@ public class StorageController : MonoBehaviour
                         // The counter is decremented from several continuations at once, so it has
                         // to stay atomic; with three files, the refresh runs only after the third
                         // one finishes.
-                        Interlocked.Decrement(ref fileCount);
-                        Debug.Log($"fileCount = {fileCount}, level = {level}");
-                        if (fileCount == 0)
+                        int remaining = Interlocked.Decrement(ref fileCount);
+                        Debug.Log($"fileCount = {remaining}, level = {level}");
+                        if (remaining == 0)
                         {
                             RefreshAllLeaderboards();
                         }
@@ -603,8 +603,7 @@ public class StorageController : MonoBehaviour
                 }
                 else
                 {
-                    Interlocked.Decrement(ref fileCount);
-                    if (fileCount == 0)
+                    if (Interlocked.Decrement(ref fileCount) == 0)
                     {
                         RefreshAllLeaderboards();
                     }
@@ -664,8 +663,7 @@ public class StorageController : MonoBehaviour
         globalTask.ContinueWith(t =>
         {
             HandleGlobalLeaderboards(t);
-            Interlocked.Decrement(ref leaderboardsRemainingCount);
-            if (leaderboardsRemainingCount == 0)
+            if (Interlocked.Decrement(ref leaderboardsRemainingCount) == 0)
             {
                 // signify that the leaders can be used
                 EventManager.TriggerEvent(Constants.LEADERBOARDS_READY);
@@ -679,8 +677,7 @@ public class StorageController : MonoBehaviour
             hs.ContinueWith(t =>
             {
                 HandleLevelLeaderboards(t, sceneName);
-                Interlocked.Decrement(ref leaderboardsRemainingCount);
-                if (leaderboardsRemainingCount == 0)
+                if (Interlocked.Decrement(ref leaderboardsRemainingCount) == 0)
                 {
                     // signify that the leaders can be used
                     EventManager.TriggerEvent(Constants.LEADERBOARDS_READY);
@@ -783,9 +780,7 @@ public class StorageController : MonoBehaviour
     {
         string path = Application.persistentDataPath + Constants.ProfilePicturePath;
         byte[] bytes = profilePicture.EncodeToPNG();
-        // OpenOrCreate does not truncate, so a smaller new PNG leaves trailing bytes of the
-        // previous file.
-        using (FileStream stream = File.Open(path, FileMode.OpenOrCreate))
+        using (FileStream stream = File.Open(path, FileMode.Create))
         {
             stream.Write(bytes, 0, bytes.Length);
         }

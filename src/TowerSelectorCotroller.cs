@@ -17,7 +17,7 @@ public class TowerSelectorCotroller : MonoBehaviour {
         CanSelect = true;
     }
 
-    private void FixedUpdate()
+    private void Update()
     {
 
         if (CanSelect)
@@ -28,8 +28,7 @@ public class TowerSelectorCotroller : MonoBehaviour {
                 if (Input.touchCount >= 1)
                 {
                     // Only a stationary touch selects, so swipes used to scroll the camera do not.
-                    // Because this runs every physics step while the finger is held, selection
-                    // repeats.
+                    // Because this runs every frame while the finger is held, selection repeats.
                     if (Input.GetTouch(0).phase == TouchPhase.Stationary)
                     {
                         SelectTower(Input.GetTouch(0).position);
@@ -76,13 +75,12 @@ public class TowerSelectorCotroller : MonoBehaviour {
             // nothing.
             if (hitTransform != null)
             {
-                GetComponent<SpriteRenderer>().enabled = true;
-
                 TowerController controller = hitTransform.GetComponent<TowerController>();
 
                 // A tower that is still being dragged is never selected.
                 if (controller.IsPlaced)
                 {
+                    GetComponent<SpriteRenderer>().enabled = true;
                     gui.SetSelectedTower(controller);
                     transform.position = hitTransform.transform.position;
                     //if the selection is a 3 by 3 tower, adjust selection size accordingly.

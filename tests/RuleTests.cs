@@ -256,12 +256,18 @@ public class RuleTests : GameTest
         Assert.Equal(2, results[1].Position);
         Assert.Equal(new[] { "Player 2", "Player 1" }, results[1].Leaderboard.Select(g => g.DisplayPlayerName));
 
+        Change(data =>
+        {
+            data.AddGameScore(Constants.Level03SceneName, new GameScore { level = Constants.Level03SceneName, Score = 50 });
+            data.AddGameScore(Constants.Level01SceneName, new GameScore { level = Constants.Level01SceneName, Score = 500 });
+        });
         results = ParseLevelLeaderboardQueryResult.Convert(Leaderboards.GetLevelLeaderboards(Constants.Level03SceneName, friends, null, 50).Result);
         Leaderboards.SaveLevelLeaderboard(results[0], Constants.Level03SceneName);
         List<LeaderboardEntry> cached = Leaderboards.LoadLevelLeaderboard(Constants.Level03SceneName, false);
         Assert.Equal(10, cached.Count);
         Assert.Equal(12, cached.Last().Position);
         Assert.True(cached.Last().Self());
+        Assert.Equal(50, cached.Last().Score);
     }
 
     [Fact]

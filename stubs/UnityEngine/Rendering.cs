@@ -153,6 +153,8 @@ namespace UnityEngine
             get => assigned ??= new Material("Default-Material");
             set => assigned = value;
         }
+
+        public Material sharedMaterial => material;
     }
 
     public class SpriteRenderer : Renderer
