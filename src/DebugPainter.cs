@@ -99,8 +99,8 @@ public class DebugPainter : MonoBehaviour
             var creeps = FindObjectsOfType<CreepController>();
             foreach (var creep in creeps)
             {
-                var creepPosition = creep.GetComponent<Transform>();
-                GridVector creepGridPosition = grid.convertToGridCoordinates(creepPosition.position);
+                var creepTransform = creep.GetComponent<Transform>();
+                GridVector creepGridPosition = grid.convertToGridCoordinates(creepTransform.position);
                 if (grid.isInGrid(creepGridPosition.x, creepGridPosition.y) == true)
                 {
                     Node node = grid.nodes[creepGridPosition.x, creepGridPosition.y];
@@ -183,11 +183,11 @@ public class DebugPainter : MonoBehaviour
 
                         // Trimming 10% from both ends keeps adjacent segments from touching.
                         // Centres 1 unit apart give a 0.8-unit line.
-                        Vector3 targetPos = Vector3.Lerp(center, targetCenter, 0.1f);
-                        Vector3 sourcePos = Vector3.Lerp(targetCenter, center, 0.1f);
+                        Vector3 segmentStart = Vector3.Lerp(center, targetCenter, 0.1f);
+                        Vector3 segmentEnd = Vector3.Lerp(targetCenter, center, 0.1f);
 
-                        GL.Vertex(targetPos);
-                        GL.Vertex(sourcePos);
+                        GL.Vertex(segmentStart);
+                        GL.Vertex(segmentEnd);
                     }
                 }
             }

@@ -364,24 +364,24 @@ public class GUIController : MonoBehaviour
     /// </summary>
     public void PowerUpCheck(bool init, Constants.PowerUpType type)
     {
-        PlayerData _PlayerData = StorageController.LoadPlayerData();
+        PlayerData playerData = StorageController.LoadPlayerData();
 
         switch (type)
         {
             case Constants.PowerUpType.frenzy:
                 if (FrenzyButton.IsActive())
                 {
-                    if (_PlayerData.PowerUpsConfiguration.Contains(Constants.PowerUpType.frenzy))
+                    if (playerData.PowerUpsConfiguration.Contains(Constants.PowerUpType.frenzy))
                     {
                         // GameObject.Find sees only active objects; the label must be named
                         // exactly so and lie under an active button, or this throws.
                         var frenzyText = GameObject.Find("FrenzyButtonText").GetComponent<Text>();
 
-                        frenzyText.text = _PlayerData.FrenzyPowerUpsCount.ToString() + "x";
+                        frenzyText.text = playerData.FrenzyPowerUpsCount.ToString() + "x";
 
                         // With zero stock the button stays visible but non-interactable, showing
                         // "0x".
-                        if (_PlayerData.FrenzyPowerUpsCount <= 0)
+                        if (playerData.FrenzyPowerUpsCount <= 0)
                         {
                             SetButtonActive("FrenzyButton", false);
                         }
@@ -405,12 +405,12 @@ public class GUIController : MonoBehaviour
             case Constants.PowerUpType.bomb:
                 if (BombButton.IsActive())
                 {
-                    if (_PlayerData.PowerUpsConfiguration.Contains(Constants.PowerUpType.bomb))
+                    if (playerData.PowerUpsConfiguration.Contains(Constants.PowerUpType.bomb))
                     {
                         var bombText = GameObject.Find("BombButtonText").GetComponent<Text>();
-                        bombText.text = _PlayerData.BombPowerUpsCount.ToString() + "x";
+                        bombText.text = playerData.BombPowerUpsCount.ToString() + "x";
 
-                        if (_PlayerData.BombPowerUpsCount <= 0)
+                        if (playerData.BombPowerUpsCount <= 0)
                         {
                             SetButtonActive("BombButton", false);
                         }
@@ -433,12 +433,12 @@ public class GUIController : MonoBehaviour
             case Constants.PowerUpType.freeze:
                 if (FreezeButton.IsActive())
                 {
-                    if (_PlayerData.PowerUpsConfiguration.Contains(Constants.PowerUpType.freeze))
+                    if (playerData.PowerUpsConfiguration.Contains(Constants.PowerUpType.freeze))
                     {
                         var freezeText = GameObject.Find("FreezeButtonText").GetComponent<Text>();
-                        freezeText.text = _PlayerData.FreezePowerUpsCount.ToString() + "x";
+                        freezeText.text = playerData.FreezePowerUpsCount.ToString() + "x";
 
-                        if (_PlayerData.FreezePowerUpsCount <= 0)
+                        if (playerData.FreezePowerUpsCount <= 0)
                         {
                             SetButtonActive("FreezeButton", false);
                         }
@@ -461,14 +461,14 @@ public class GUIController : MonoBehaviour
             case Constants.PowerUpType.spawnWave:
                 if (OneWaveButton.IsActive())
                 {
-                    if (_PlayerData.PowerUpsConfiguration.Contains(Constants.PowerUpType.spawnWave))
+                    if (playerData.PowerUpsConfiguration.Contains(Constants.PowerUpType.spawnWave))
                     {
                         var oneWaveText = GameObject.Find("OneWaveButtonText").GetComponent<Text>();
-                        oneWaveText.text = _PlayerData.SpawnWavePowerUpsCount.ToString() + "x";
+                        oneWaveText.text = playerData.SpawnWavePowerUpsCount.ToString() + "x";
 
                         // Wave spawns are blocked once the last wave is spawning, since more waves
                         // would exceed the level.
-                        if (_PlayerData.SpawnWavePowerUpsCount <= 0 ||
+                        if (playerData.SpawnWavePowerUpsCount <= 0 ||
                             gameController.LastWaveSpawning || gameController.AllWavesSpawned)
                         {
                             SetButtonActive("OneWaveButton", false);
@@ -501,12 +501,12 @@ public class GUIController : MonoBehaviour
             case Constants.PowerUpType.spawnTwoWaves:
                 if (TwoWavesButton.IsActive())
                 {
-                    if (_PlayerData.PowerUpsConfiguration.Contains(Constants.PowerUpType.spawnTwoWaves))
+                    if (playerData.PowerUpsConfiguration.Contains(Constants.PowerUpType.spawnTwoWaves))
                     {
                         var twoWavesText = GameObject.Find("TwoWavesButtonText").GetComponent<Text>();
-                        twoWavesText.text = _PlayerData.SpawnTwoWavesPowerUpsCount.ToString() + "x";
+                        twoWavesText.text = playerData.SpawnTwoWavesPowerUpsCount.ToString() + "x";
 
-                        if (_PlayerData.SpawnTwoWavesPowerUpsCount <= 0 ||
+                        if (playerData.SpawnTwoWavesPowerUpsCount <= 0 ||
                             gameController.LastWaveSpawning || gameController.AllWavesSpawned)
                         {
                             SetButtonActive("TwoWavesButton", false);
@@ -537,12 +537,12 @@ public class GUIController : MonoBehaviour
             case Constants.PowerUpType.spawnThreeWaves:
                 if (ThreeWavesButton.IsActive())
                 {
-                    if (_PlayerData.PowerUpsConfiguration.Contains(Constants.PowerUpType.spawnThreeWaves))
+                    if (playerData.PowerUpsConfiguration.Contains(Constants.PowerUpType.spawnThreeWaves))
                     {
                         var threeWavesText = GameObject.Find("ThreeWavesButtonText").GetComponent<Text>();
-                        threeWavesText.text = _PlayerData.SpawnThreeWavesPowerUpsCount.ToString() + "x";
+                        threeWavesText.text = playerData.SpawnThreeWavesPowerUpsCount.ToString() + "x";
 
-                        if (_PlayerData.SpawnThreeWavesPowerUpsCount <= 0 ||
+                        if (playerData.SpawnThreeWavesPowerUpsCount <= 0 ||
                             gameController.LastWaveSpawning || gameController.AllWavesSpawned)
                         {
                             SetButtonActive("ThreeWavesButton", false);

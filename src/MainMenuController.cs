@@ -95,8 +95,8 @@ public class MainMenuController : MonoBehaviour
     /// </summary>
     private static bool IsAvailable(LevelProgress progress, int level, bool heroic)
     {
-        string flag = "Level" + level.ToString("00") + (heroic ? "HeroicAvailable" : "Available");
-        return (bool)typeof(LevelProgress).GetField(flag).GetValue(progress);
+        string fieldName = "Level" + level.ToString("00") + (heroic ? "HeroicAvailable" : "Available");
+        return (bool)typeof(LevelProgress).GetField(fieldName).GetValue(progress);
     }
 
     public void StartLevel(int level)

@@ -18,11 +18,11 @@ public class SelectortController : MonoBehaviour
         {
             Vector2 mousePosition = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
             // A zero-direction raycast works as a point test at the clicked world position.
-            RaycastHit2D ray = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(mousePosition), Vector2.zero);
+            RaycastHit2D hit = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(mousePosition), Vector2.zero);
             
-            if (ray && ray.transform.gameObject.CompareTag("Tower"))
+            if (hit && hit.transform.gameObject.CompareTag("Tower"))
             {
-                ray.transform.gameObject.GetComponent<TowerController>().UpgradeTower();
+                hit.transform.gameObject.GetComponent<TowerController>().UpgradeTower();
                 Debug.Log("Tower Upgraded");
 
             }

@@ -52,8 +52,8 @@ public class SlowTowerController : TowerController
         SlowEfficiency -= 0.1f;
         ParticleSystem ps = transform.GetComponentInChildren<ParticleSystem>();
 
-        ParticleSystem.SizeOverLifetimeModule myModuleSubEmitter = ps.sizeOverLifetime;
-        myModuleSubEmitter.xMultiplier += 1;
+        ParticleSystem.SizeOverLifetimeModule sizeOverLifetime = ps.sizeOverLifetime;
+        sizeOverLifetime.xMultiplier += 1;
     }
 
     public override void Update()

@@ -673,8 +673,8 @@ public class StorageController : MonoBehaviour
         // the levels
         foreach (string sceneName in Constants.SceneNames)
         {
-            var hs = Leaderboards.GetLevelLeaderboards(sceneName, facebookFriends, FacebookId,  playerData.GetLevelHighScore(sceneName));
-            hs.ContinueWith(t =>
+            var levelTask = Leaderboards.GetLevelLeaderboards(sceneName, facebookFriends, FacebookId,  playerData.GetLevelHighScore(sceneName));
+            levelTask.ContinueWith(t =>
             {
                 HandleLevelLeaderboards(t, sceneName);
                 if (Interlocked.Decrement(ref leaderboardsRemainingCount) == 0)

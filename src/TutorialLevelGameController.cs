@@ -87,10 +87,10 @@ public class TutorialLevelGameController : BaseGameController
 	{
 		// An empty StepPanels array falls through to the completion branch, which then indexes it.
 		if (currentStep < this.StepPanels.Length - 1) {
-			var obj = StepPanels [this.currentStep];
-			obj.SetActive (false);
-			var obj2 = StepPanels [++this.currentStep];
-			obj2.SetActive (true);
+			var currentPanel = StepPanels [this.currentStep];
+			currentPanel.SetActive (false);
+			var nextPanel = StepPanels [++this.currentStep];
+			nextPanel.SetActive (true);
 		} else {
 			//Handle the tutorial completion for the first time
 			PlayerData data = StorageController.LoadPlayerData(null);
@@ -99,8 +99,8 @@ public class TutorialLevelGameController : BaseGameController
 			if (!data.TutorialCompleted)
 			{
 				Debug.Log("Tutorial completed for first time, providing rewards");
-				var obj = StepPanels[this.currentStep];
-				obj.SetActive(false);
+				var currentPanel = StepPanels[this.currentStep];
+				currentPanel.SetActive(false);
 				
 				FirstTimeFinalPanel.SetActive(true);
 				

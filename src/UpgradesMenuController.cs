@@ -174,7 +174,7 @@ public class UpgradesMenuController : MonoBehaviour
         Text upgradeItemButtonText = (Text)upgradeItemButton.transform.Find(buttonText).GetComponent("Text");
         // SetProgress receives the raw level. The bar is expected to cover the same 0 to 10 range
         // as the text.
-        TowerUpgradeMenuItemController gostController = gObject.GetComponent<TowerUpgradeMenuItemController>();
+        TowerUpgradeMenuItemController menuItemController = gObject.GetComponent<TowerUpgradeMenuItemController>();
 
         upgradeItemName.text = GameUpgradesManager.TowerUpgradesDefinitions.BasicTower.ProjectileDamage.Name;
         upgradeItemDescription.text = GameUpgradesManager.TowerUpgradesDefinitions.BasicTower.ProjectileDamage.Description;
@@ -183,7 +183,7 @@ public class UpgradesMenuController : MonoBehaviour
         // is stored after the most recent purchase.
         PlayerData data =  StorageController.LoadPlayerData();
         upgradeItemCurrentLevel.text = data.TowerUpgrades.BasicTower.ProjectileDamageUpgradeLevel + progressText;
-        gostController.SetProgress(data.TowerUpgrades.BasicTower.ProjectileDamageUpgradeLevel);
+        menuItemController.SetProgress(data.TowerUpgrades.BasicTower.ProjectileDamageUpgradeLevel);
         // Clears the previous purchase listener so a refresh does not stack several purchase
         // handlers on one button. This also clears the click sound, which HookSoundToAllButtons
         // puts back.
@@ -251,14 +251,14 @@ public class UpgradesMenuController : MonoBehaviour
         Text upgradeItemCurrentLevel = gObject.transform.Find(upgradeCurrentLevelText).GetComponent<Text>();
         Button upgradeItemButton = (Button)gObject.transform.Find(upgradeButton).GetComponent("Button");
         Text upgradeItemButtonText = (Text)upgradeItemButton.transform.Find(buttonText).GetComponent("Text");
-        TowerUpgradeMenuItemController gostController = gObject.GetComponent<TowerUpgradeMenuItemController>();
+        TowerUpgradeMenuItemController menuItemController = gObject.GetComponent<TowerUpgradeMenuItemController>();
 
         upgradeItemName.text = GameUpgradesManager.TowerUpgradesDefinitions.BasicTower.FireRange.Name;
         upgradeItemDescription.text = GameUpgradesManager.TowerUpgradesDefinitions.BasicTower.FireRange.Description;
 
         PlayerData data = StorageController.LoadPlayerData();
         upgradeItemCurrentLevel.text = data.TowerUpgrades.BasicTower.FireRangeUpgradeLevel + progressText;
-        gostController.SetProgress(data.TowerUpgrades.BasicTower.FireRangeUpgradeLevel);
+        menuItemController.SetProgress(data.TowerUpgrades.BasicTower.FireRangeUpgradeLevel);
         upgradeItemButton.onClick.RemoveAllListeners();
 
         if(data.TowerUpgrades.BasicTower.FireRangeUpgradeLevel < 10)
@@ -308,14 +308,14 @@ public class UpgradesMenuController : MonoBehaviour
         Text upgradeItemCurrentLevel = gObject.transform.Find(upgradeCurrentLevelText).GetComponent<Text>();
         Button upgradeItemButton = (Button)gObject.transform.Find(upgradeButton).GetComponent("Button");
         Text upgradeItemButtonText = (Text)upgradeItemButton.transform.Find(buttonText).GetComponent("Text");
-        TowerUpgradeMenuItemController gostController = gObject.GetComponent<TowerUpgradeMenuItemController>();
+        TowerUpgradeMenuItemController menuItemController = gObject.GetComponent<TowerUpgradeMenuItemController>();
 
         upgradeItemName.text = GameUpgradesManager.TowerUpgradesDefinitions.BasicTower.FireRate.Name;
         upgradeItemDescription.text = GameUpgradesManager.TowerUpgradesDefinitions.BasicTower.FireRate.Description;
 
         PlayerData data = StorageController.LoadPlayerData();
         upgradeItemCurrentLevel.text = data.TowerUpgrades.BasicTower.FireRateUpgradeLevel + progressText;
-        gostController.SetProgress(data.TowerUpgrades.BasicTower.FireRateUpgradeLevel);
+        menuItemController.SetProgress(data.TowerUpgrades.BasicTower.FireRateUpgradeLevel);
         upgradeItemButton.onClick.RemoveAllListeners();
 
         if(data.TowerUpgrades.BasicTower.FireRateUpgradeLevel < 10)
@@ -365,14 +365,14 @@ public class UpgradesMenuController : MonoBehaviour
         Text upgradeItemCurrentLevel = gObject.transform.Find(upgradeCurrentLevelText).GetComponent<Text>();
         Button upgradeItemButton = (Button)gObject.transform.Find(upgradeButton).GetComponent("Button");
         Text upgradeItemButtonText = (Text)upgradeItemButton.transform.Find(buttonText).GetComponent("Text");
-        TowerUpgradeMenuItemController gostController = gObject.GetComponent<TowerUpgradeMenuItemController>();
+        TowerUpgradeMenuItemController menuItemController = gObject.GetComponent<TowerUpgradeMenuItemController>();
 
         upgradeItemName.text = GameUpgradesManager.TowerUpgradesDefinitions.BasicTower.ProjectileSpeed.Name;
         upgradeItemDescription.text = GameUpgradesManager.TowerUpgradesDefinitions.BasicTower.ProjectileSpeed.Description;
 
         PlayerData data = StorageController.LoadPlayerData();
         upgradeItemCurrentLevel.text = data.TowerUpgrades.BasicTower.ProjectileSpeedUpgradeLevel + progressText;
-        gostController.SetProgress(data.TowerUpgrades.BasicTower.ProjectileSpeedUpgradeLevel);
+        menuItemController.SetProgress(data.TowerUpgrades.BasicTower.ProjectileSpeedUpgradeLevel);
         upgradeItemButton.onClick.RemoveAllListeners();
 
         if(data.TowerUpgrades.BasicTower.ProjectileSpeedUpgradeLevel < 10)
@@ -424,14 +424,14 @@ public class UpgradesMenuController : MonoBehaviour
         Text upgradeItemCurrentLevel = gObject.transform.Find(upgradeCurrentLevelText).GetComponent<Text>();
         Button upgradeItemButton = (Button)gObject.transform.Find(upgradeButton).GetComponent("Button");
         Text upgradeItemButtonText = (Text)upgradeItemButton.transform.Find(buttonText).GetComponent("Text");
-        TowerUpgradeMenuItemController gostController = gObject.GetComponent<TowerUpgradeMenuItemController>();
+        TowerUpgradeMenuItemController menuItemController = gObject.GetComponent<TowerUpgradeMenuItemController>();
 
         upgradeItemName.text = GameUpgradesManager.TowerUpgradesDefinitions.SlowTower.SlowEfficiency.Name;
         upgradeItemDescription.text = GameUpgradesManager.TowerUpgradesDefinitions.SlowTower.SlowEfficiency.Description;
 
         PlayerData data = StorageController.LoadPlayerData();
         upgradeItemCurrentLevel.text = data.TowerUpgrades.SlowTower.SlowEfficiencyUpgradeLevel + progressText;
-        gostController.SetProgress(data.TowerUpgrades.SlowTower.SlowEfficiencyUpgradeLevel);
+        menuItemController.SetProgress(data.TowerUpgrades.SlowTower.SlowEfficiencyUpgradeLevel);
         upgradeItemButton.onClick.RemoveAllListeners();
 
         if(data.TowerUpgrades.SlowTower.SlowEfficiencyUpgradeLevel < 10)
@@ -481,14 +481,14 @@ public class UpgradesMenuController : MonoBehaviour
         Text upgradeItemCurrentLevel = gObject.transform.Find(upgradeCurrentLevelText).GetComponent<Text>();
         Button upgradeItemButton = (Button)gObject.transform.Find(upgradeButton).GetComponent("Button");
         Text upgradeItemButtonText = (Text)upgradeItemButton.transform.Find(buttonText).GetComponent("Text");
-        TowerUpgradeMenuItemController gostController = gObject.GetComponent<TowerUpgradeMenuItemController>();
+        TowerUpgradeMenuItemController menuItemController = gObject.GetComponent<TowerUpgradeMenuItemController>();
 
         upgradeItemName.text = GameUpgradesManager.TowerUpgradesDefinitions.SlowTower.SlowRange.Name;
         upgradeItemDescription.text = GameUpgradesManager.TowerUpgradesDefinitions.SlowTower.SlowRange.Description;
 
         PlayerData data = StorageController.LoadPlayerData();
         upgradeItemCurrentLevel.text = data.TowerUpgrades.SlowTower.SlowRangeUpgradeLevel + progressText;
-        gostController.SetProgress(data.TowerUpgrades.SlowTower.SlowRangeUpgradeLevel);
+        menuItemController.SetProgress(data.TowerUpgrades.SlowTower.SlowRangeUpgradeLevel);
         upgradeItemButton.onClick.RemoveAllListeners();
 
         if(data.TowerUpgrades.SlowTower.SlowRangeUpgradeLevel < 10)
@@ -538,14 +538,14 @@ public class UpgradesMenuController : MonoBehaviour
         Text upgradeItemCurrentLevel = gObject.transform.Find(upgradeCurrentLevelText).GetComponent<Text>();
         Button upgradeItemButton = (Button)gObject.transform.Find(upgradeButton).GetComponent("Button");
         Text upgradeItemButtonText = (Text)upgradeItemButton.transform.Find(buttonText).GetComponent("Text");
-        TowerUpgradeMenuItemController gostController = gObject.GetComponent<TowerUpgradeMenuItemController>();
+        TowerUpgradeMenuItemController menuItemController = gObject.GetComponent<TowerUpgradeMenuItemController>();
 
         upgradeItemName.text = GameUpgradesManager.TowerUpgradesDefinitions.MissileTower.ProjectileDamage.Name;
         upgradeItemDescription.text = GameUpgradesManager.TowerUpgradesDefinitions.MissileTower.ProjectileDamage.Description;
 
         PlayerData data = StorageController.LoadPlayerData();
         upgradeItemCurrentLevel.text = data.TowerUpgrades.MissileTower.ProjectileDamageUpgradeLevel + progressText;
-        gostController.SetProgress(data.TowerUpgrades.MissileTower.ProjectileDamageUpgradeLevel);
+        menuItemController.SetProgress(data.TowerUpgrades.MissileTower.ProjectileDamageUpgradeLevel);
         upgradeItemButton.onClick.RemoveAllListeners();
 
         if(data.TowerUpgrades.MissileTower.ProjectileDamageUpgradeLevel < 10)
@@ -596,14 +596,14 @@ public class UpgradesMenuController : MonoBehaviour
         Text upgradeItemCurrentLevel = gObject.transform.Find(upgradeCurrentLevelText).GetComponent<Text>();
         Button upgradeItemButton = (Button)gObject.transform.Find(upgradeButton).GetComponent("Button");
         Text upgradeItemButtonText = (Text)upgradeItemButton.transform.Find(buttonText).GetComponent("Text");
-        TowerUpgradeMenuItemController gostController = gObject.GetComponent<TowerUpgradeMenuItemController>();
+        TowerUpgradeMenuItemController menuItemController = gObject.GetComponent<TowerUpgradeMenuItemController>();
 
         upgradeItemName.text = GameUpgradesManager.TowerUpgradesDefinitions.MissileTower.ProjectileSpeed.Name;
         upgradeItemDescription.text = GameUpgradesManager.TowerUpgradesDefinitions.MissileTower.ProjectileSpeed.Description;
 
         PlayerData data = StorageController.LoadPlayerData();
         upgradeItemCurrentLevel.text = data.TowerUpgrades.MissileTower.ProjectileSpeedUpgradeLevel + progressText;
-        gostController.SetProgress(data.TowerUpgrades.MissileTower.ProjectileSpeedUpgradeLevel);
+        menuItemController.SetProgress(data.TowerUpgrades.MissileTower.ProjectileSpeedUpgradeLevel);
         upgradeItemButton.onClick.RemoveAllListeners();
 
         if(data.TowerUpgrades.MissileTower.ProjectileSpeedUpgradeLevel < 10)
@@ -653,14 +653,14 @@ public class UpgradesMenuController : MonoBehaviour
         Text upgradeItemCurrentLevel = gObject.transform.Find(upgradeCurrentLevelText).GetComponent<Text>();
         Button upgradeItemButton = (Button)gObject.transform.Find(upgradeButton).GetComponent("Button");
         Text upgradeItemButtonText = (Text)upgradeItemButton.transform.Find(buttonText).GetComponent("Text");
-        TowerUpgradeMenuItemController gostController = gObject.GetComponent<TowerUpgradeMenuItemController>();
+        TowerUpgradeMenuItemController menuItemController = gObject.GetComponent<TowerUpgradeMenuItemController>();
 
         upgradeItemName.text = GameUpgradesManager.TowerUpgradesDefinitions.MissileTower.FireRange.Name;
         upgradeItemDescription.text = GameUpgradesManager.TowerUpgradesDefinitions.MissileTower.FireRange.Description;
 
         PlayerData data = StorageController.LoadPlayerData();
         upgradeItemCurrentLevel.text = data.TowerUpgrades.MissileTower.FireRangeUpgradeLevel + progressText;
-        gostController.SetProgress(data.TowerUpgrades.MissileTower.FireRangeUpgradeLevel);
+        menuItemController.SetProgress(data.TowerUpgrades.MissileTower.FireRangeUpgradeLevel);
         upgradeItemButton.onClick.RemoveAllListeners();
 
         if(data.TowerUpgrades.MissileTower.FireRangeUpgradeLevel < 10)
@@ -710,14 +710,14 @@ public class UpgradesMenuController : MonoBehaviour
         Text upgradeItemCurrentLevel = gObject.transform.Find(upgradeCurrentLevelText).GetComponent<Text>();
         Button upgradeItemButton = (Button)gObject.transform.Find(upgradeButton).GetComponent("Button");
         Text upgradeItemButtonText = (Text)upgradeItemButton.transform.Find(buttonText).GetComponent("Text");
-        TowerUpgradeMenuItemController gostController = gObject.GetComponent<TowerUpgradeMenuItemController>();
+        TowerUpgradeMenuItemController menuItemController = gObject.GetComponent<TowerUpgradeMenuItemController>();
 
         upgradeItemName.text = GameUpgradesManager.TowerUpgradesDefinitions.MissileTower.FireRate.Name;
         upgradeItemDescription.text = GameUpgradesManager.TowerUpgradesDefinitions.MissileTower.FireRate.Description;
 
         PlayerData data = StorageController.LoadPlayerData();
         upgradeItemCurrentLevel.text = data.TowerUpgrades.MissileTower.FireRateUpgradeLevel + progressText;
-        gostController.SetProgress(data.TowerUpgrades.MissileTower.FireRateUpgradeLevel);
+        menuItemController.SetProgress(data.TowerUpgrades.MissileTower.FireRateUpgradeLevel);
         upgradeItemButton.onClick.RemoveAllListeners();
 
         if(data.TowerUpgrades.MissileTower.FireRateUpgradeLevel < 10)
@@ -767,14 +767,14 @@ public class UpgradesMenuController : MonoBehaviour
         Text upgradeItemCurrentLevel = gObject.transform.Find(upgradeCurrentLevelText).GetComponent<Text>();
         Button upgradeItemButton = (Button)gObject.transform.Find(upgradeButton).GetComponent("Button");
         Text upgradeItemButtonText = (Text)upgradeItemButton.transform.Find(buttonText).GetComponent("Text");
-        TowerUpgradeMenuItemController gostController = gObject.GetComponent<TowerUpgradeMenuItemController>();
+        TowerUpgradeMenuItemController menuItemController = gObject.GetComponent<TowerUpgradeMenuItemController>();
 
         upgradeItemName.text = GameUpgradesManager.TowerUpgradesDefinitions.MissileTower.ExplosionDamageMultiplier.Name;
         upgradeItemDescription.text = GameUpgradesManager.TowerUpgradesDefinitions.MissileTower.ExplosionDamageMultiplier.Description;
 
         PlayerData data = StorageController.LoadPlayerData();
         upgradeItemCurrentLevel.text = data.TowerUpgrades.MissileTower.ExplosionDamageMultiplierUpgradeLevel + progressText;
-        gostController.SetProgress(data.TowerUpgrades.MissileTower.ExplosionDamageMultiplierUpgradeLevel);
+        menuItemController.SetProgress(data.TowerUpgrades.MissileTower.ExplosionDamageMultiplierUpgradeLevel);
         upgradeItemButton.onClick.RemoveAllListeners();
 
         if(data.TowerUpgrades.MissileTower.ExplosionDamageMultiplierUpgradeLevel < 10)
@@ -826,14 +826,14 @@ public class UpgradesMenuController : MonoBehaviour
         Text upgradeItemCurrentLevel = gObject.transform.Find(upgradeCurrentLevelText).GetComponent<Text>();
         Button upgradeItemButton = (Button)gObject.transform.Find(upgradeButton).GetComponent("Button");
         Text upgradeItemButtonText = (Text)upgradeItemButton.transform.Find(buttonText).GetComponent("Text");
-        TowerUpgradeMenuItemController gostController = gObject.GetComponent<TowerUpgradeMenuItemController>();
+        TowerUpgradeMenuItemController menuItemController = gObject.GetComponent<TowerUpgradeMenuItemController>();
 
         upgradeItemName.text = GameUpgradesManager.TowerUpgradesDefinitions.SniperTower.ProjectileDamage.Name;
         upgradeItemDescription.text = GameUpgradesManager.TowerUpgradesDefinitions.SniperTower.ProjectileDamage.Description;
 
         PlayerData data = StorageController.LoadPlayerData();
         upgradeItemCurrentLevel.text = data.TowerUpgrades.SniperTower.ProjectileDamageUpgradeLevel + progressText;
-        gostController.SetProgress(data.TowerUpgrades.SniperTower.ProjectileDamageUpgradeLevel);
+        menuItemController.SetProgress(data.TowerUpgrades.SniperTower.ProjectileDamageUpgradeLevel);
         upgradeItemButton.onClick.RemoveAllListeners();
 
         if(data.TowerUpgrades.SniperTower.ProjectileDamageUpgradeLevel < 10)
@@ -883,14 +883,14 @@ public class UpgradesMenuController : MonoBehaviour
         Text upgradeItemCurrentLevel = gObject.transform.Find(upgradeCurrentLevelText).GetComponent<Text>();
         Button upgradeItemButton = (Button)gObject.transform.Find(upgradeButton).GetComponent("Button");
         Text upgradeItemButtonText = (Text)upgradeItemButton.transform.Find(buttonText).GetComponent("Text");
-        TowerUpgradeMenuItemController gostController = gObject.GetComponent<TowerUpgradeMenuItemController>();
+        TowerUpgradeMenuItemController menuItemController = gObject.GetComponent<TowerUpgradeMenuItemController>();
 
         upgradeItemName.text = GameUpgradesManager.TowerUpgradesDefinitions.SniperTower.ProjectileSpeed.Name;
         upgradeItemDescription.text = GameUpgradesManager.TowerUpgradesDefinitions.SniperTower.ProjectileSpeed.Description;
 
         PlayerData data = StorageController.LoadPlayerData();
         upgradeItemCurrentLevel.text = data.TowerUpgrades.SniperTower.ProjectileSpeedUpgradeLevel + progressText;
-        gostController.SetProgress(data.TowerUpgrades.SniperTower.ProjectileSpeedUpgradeLevel);
+        menuItemController.SetProgress(data.TowerUpgrades.SniperTower.ProjectileSpeedUpgradeLevel);
         upgradeItemButton.onClick.RemoveAllListeners();
 
         if(data.TowerUpgrades.SniperTower.ProjectileSpeedUpgradeLevel < 10)
@@ -940,14 +940,14 @@ public class UpgradesMenuController : MonoBehaviour
         Text upgradeItemCurrentLevel = gObject.transform.Find(upgradeCurrentLevelText).GetComponent<Text>();
         Button upgradeItemButton = (Button)gObject.transform.Find(upgradeButton).GetComponent("Button");
         Text upgradeItemButtonText = (Text)upgradeItemButton.transform.Find(buttonText).GetComponent("Text");
-        TowerUpgradeMenuItemController gostController = gObject.GetComponent<TowerUpgradeMenuItemController>();
+        TowerUpgradeMenuItemController menuItemController = gObject.GetComponent<TowerUpgradeMenuItemController>();
 
         upgradeItemName.text = GameUpgradesManager.TowerUpgradesDefinitions.SniperTower.MaxFireRange.Name;
         upgradeItemDescription.text = GameUpgradesManager.TowerUpgradesDefinitions.SniperTower.MaxFireRange.Description;
 
         PlayerData data = StorageController.LoadPlayerData();
         upgradeItemCurrentLevel.text = data.TowerUpgrades.SniperTower.MaxFireRangeUpgradeLevel + progressText;
-        gostController.SetProgress(data.TowerUpgrades.SniperTower.MaxFireRangeUpgradeLevel);
+        menuItemController.SetProgress(data.TowerUpgrades.SniperTower.MaxFireRangeUpgradeLevel);
         upgradeItemButton.onClick.RemoveAllListeners();
 
         if(data.TowerUpgrades.SniperTower.MaxFireRangeUpgradeLevel < 10)
@@ -997,14 +997,14 @@ public class UpgradesMenuController : MonoBehaviour
         Text upgradeItemCurrentLevel = gObject.transform.Find(upgradeCurrentLevelText).GetComponent<Text>();
         Button upgradeItemButton = (Button)gObject.transform.Find(upgradeButton).GetComponent("Button");
         Text upgradeItemButtonText = (Text)upgradeItemButton.transform.Find(buttonText).GetComponent("Text");
-        TowerUpgradeMenuItemController gostController = gObject.GetComponent<TowerUpgradeMenuItemController>();
+        TowerUpgradeMenuItemController menuItemController = gObject.GetComponent<TowerUpgradeMenuItemController>();
 
         upgradeItemName.text = GameUpgradesManager.TowerUpgradesDefinitions.SniperTower.MinFireRange.Name;
         upgradeItemDescription.text = GameUpgradesManager.TowerUpgradesDefinitions.SniperTower.MinFireRange.Description;
 
         PlayerData data = StorageController.LoadPlayerData();
         upgradeItemCurrentLevel.text = data.TowerUpgrades.SniperTower.MinFireRangeUpgradeLevel + progressText;
-        gostController.SetProgress(data.TowerUpgrades.SniperTower.MinFireRangeUpgradeLevel);
+        menuItemController.SetProgress(data.TowerUpgrades.SniperTower.MinFireRangeUpgradeLevel);
         upgradeItemButton.onClick.RemoveAllListeners();
 
         if(data.TowerUpgrades.SniperTower.MinFireRangeUpgradeLevel < 10)
@@ -1054,14 +1054,14 @@ public class UpgradesMenuController : MonoBehaviour
         Text upgradeItemCurrentLevel = gObject.transform.Find(upgradeCurrentLevelText).GetComponent<Text>();
         Button upgradeItemButton = (Button)gObject.transform.Find(upgradeButton).GetComponent("Button");
         Text upgradeItemButtonText = (Text)upgradeItemButton.transform.Find(buttonText).GetComponent("Text");
-        TowerUpgradeMenuItemController gostController = gObject.GetComponent<TowerUpgradeMenuItemController>();
+        TowerUpgradeMenuItemController menuItemController = gObject.GetComponent<TowerUpgradeMenuItemController>();
 
         upgradeItemName.text = GameUpgradesManager.TowerUpgradesDefinitions.SniperTower.FireRate.Name;
         upgradeItemDescription.text = GameUpgradesManager.TowerUpgradesDefinitions.SniperTower.FireRate.Description;
 
         PlayerData data = StorageController.LoadPlayerData();
         upgradeItemCurrentLevel.text = data.TowerUpgrades.SniperTower.FireRateUpgradeLevel + progressText;
-        gostController.SetProgress(data.TowerUpgrades.SniperTower.FireRateUpgradeLevel);
+        menuItemController.SetProgress(data.TowerUpgrades.SniperTower.FireRateUpgradeLevel);
         upgradeItemButton.onClick.RemoveAllListeners();
 
         if(data.TowerUpgrades.SniperTower.FireRateUpgradeLevel < 10)
@@ -1111,14 +1111,14 @@ public class UpgradesMenuController : MonoBehaviour
         Text upgradeItemCurrentLevel = gObject.transform.Find(upgradeCurrentLevelText).GetComponent<Text>();
         Button upgradeItemButton = (Button)gObject.transform.Find(upgradeButton).GetComponent("Button");
         Text upgradeItemButtonText = (Text)upgradeItemButton.transform.Find(buttonText).GetComponent("Text");
-        TowerUpgradeMenuItemController gostController = gObject.GetComponent<TowerUpgradeMenuItemController>();
+        TowerUpgradeMenuItemController menuItemController = gObject.GetComponent<TowerUpgradeMenuItemController>();
 
         upgradeItemName.text = GameUpgradesManager.TowerUpgradesDefinitions.LaserTower.ProjectileDamage.Name;
         upgradeItemDescription.text = GameUpgradesManager.TowerUpgradesDefinitions.LaserTower.ProjectileDamage.Description;
 
         PlayerData data = StorageController.LoadPlayerData();
         upgradeItemCurrentLevel.text = data.TowerUpgrades.LaserTower.ProjectileDamageUpgradeLevel + progressText;
-        gostController.SetProgress(data.TowerUpgrades.LaserTower.ProjectileDamageUpgradeLevel);
+        menuItemController.SetProgress(data.TowerUpgrades.LaserTower.ProjectileDamageUpgradeLevel);
         upgradeItemButton.onClick.RemoveAllListeners();
 
         if(data.TowerUpgrades.LaserTower.ProjectileDamageUpgradeLevel < 10)
@@ -1168,14 +1168,14 @@ public class UpgradesMenuController : MonoBehaviour
         Text upgradeItemCurrentLevel = gObject.transform.Find(upgradeCurrentLevelText).GetComponent<Text>();
         Button upgradeItemButton = (Button)gObject.transform.Find(upgradeButton).GetComponent("Button");
         Text upgradeItemButtonText = (Text)upgradeItemButton.transform.Find(buttonText).GetComponent("Text");
-        TowerUpgradeMenuItemController gostController = gObject.GetComponent<TowerUpgradeMenuItemController>();
+        TowerUpgradeMenuItemController menuItemController = gObject.GetComponent<TowerUpgradeMenuItemController>();
 
         upgradeItemName.text = GameUpgradesManager.TowerUpgradesDefinitions.LaserTower.FireRate.Name;
         upgradeItemDescription.text = GameUpgradesManager.TowerUpgradesDefinitions.LaserTower.FireRate.Description;
 
         PlayerData data = StorageController.LoadPlayerData();
         upgradeItemCurrentLevel.text = data.TowerUpgrades.LaserTower.FireRateUpgradeLevel + progressText;
-        gostController.SetProgress(data.TowerUpgrades.LaserTower.FireRateUpgradeLevel);
+        menuItemController.SetProgress(data.TowerUpgrades.LaserTower.FireRateUpgradeLevel);
         upgradeItemButton.onClick.RemoveAllListeners();
 
         if(data.TowerUpgrades.LaserTower.FireRateUpgradeLevel < 10)

@@ -95,8 +95,8 @@ namespace Grid {
             // check creeps trapped
             CreepController[] creeps = GameObject.FindObjectsOfType<CreepController>();
             foreach (CreepController creep in creeps) {
-                Transform ttt = creep.GetComponent<Transform>();
-                GridVector creepGridCoords = tempGrid.convertToGridCoordinates(ttt.position);
+                Transform creepTransform = creep.GetComponent<Transform>();
+                GridVector creepGridCoords = tempGrid.convertToGridCoordinates(creepTransform.position);
                 // Creeps outside the grid are not checked.
                 if (tempGrid.isInGrid(creepGridCoords.x, creepGridCoords.y)) {
                     Node creepNode = tempGrid.nodes[creepGridCoords.x, creepGridCoords.y];
