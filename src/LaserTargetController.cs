@@ -55,7 +55,7 @@ public class LaserTargetController : MonoBehaviour , IBeginDragHandler, IDragHan
             if (Input.touchSupported && Input.touchCount > 0)
             {
                 position = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
-                transform.position = (Vector3)Helpers.ApplyOffset(position, OffsetX, OffsetY);
+                transform.position = Helpers.ApplyOffset(position, OffsetX, OffsetY);
             }
             else
             {

@@ -124,7 +124,7 @@ public class Leaderboards
                     Position = position++,
                     DisplayPlayerName = gameData.DisplayPlayerName,
                     Score = gameData.score,
-                    UserObjectId = (((object)gameData.user) == null) ? null : gameData.user.ObjectId
+                    UserObjectId = (gameData.user == null) ? null : gameData.user.ObjectId
                 })
                 .ToList();
 
@@ -179,7 +179,7 @@ public class Leaderboards
                     Position = position++,
                     DisplayPlayerName = playerData.DisplayPlayerName,
                     Score = playerData.GlobalScore,
-                    UserObjectId = (((object)playerData.user) == null) ? null : playerData.user.ObjectId
+                    UserObjectId = (playerData.user == null) ? null : playerData.user.ObjectId
                 })
                 .ToList();
 

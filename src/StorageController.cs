@@ -495,8 +495,7 @@ public class StorageController : MonoBehaviour
                     // invalid session token, some helpers
                     if (e is ParseException pex)
                     {
-                        ParseException.ErrorCode errorCode = pex.Code;
-                        if (errorCode == ParseException.ErrorCode.InvalidSessionToken)
+                        if (pex.Code == ParseException.ErrorCode.InvalidSessionToken)
                         {
                             Debug.Log("Invalid session token, forcing log out.");
                             ParseUser.LogOut();
