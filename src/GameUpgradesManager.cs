@@ -19,10 +19,10 @@ public class GameUpgradesManager
 		int lowerLevel = System.Math.Min(level1, level2);
 
 		// Level 0 is never refunded: the loop stops before i reaches 0, and level 0 costs nothing
-		// in the shown definitions.
+		// in the definitions.
 		for (int i = lowerLevel; i > 0; i--)
 		{
-			// GetLevel is called for every level below the lower one, so every index from 1 to
+			// GetLevel is called for every level from the lower one down to 1, so every index from 1 to
 			// lowerLevel must exist in the definition.
 			creditOGC += definition.GetLevel(i).Price;
 		}
@@ -326,7 +326,7 @@ public class GameUpgradesManager
 		StorageController.Save(playerData);
 	}
 	/// <summary>
-	/// Min and max fire range are bought and stored as independent levels. Nothing shown here
+	/// Min and max fire range are bought and stored as independent levels. Nothing here
 	/// relates one to the other.
 	/// </summary>
 	public static void BuySniperTowerMinFireRangeUpgrade(int upgradeLevel)

@@ -21,7 +21,7 @@ public class LaserTowerController : TowerController
     
     /// <summary>
     /// The firing coroutine is started only once per target, because the firing flag is never
-    /// cleared in the code shown.
+    /// cleared.
     /// </summary>
     public override void Update()
     {

@@ -87,7 +87,7 @@ public class PlayerData {
             return new string(Enumerable.Repeat("ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789!@#$%^&*()_+[]", passwordLength).Select(s => {
                 rng.GetBytes(bytes);
                 // A random 32-bit value modulo the alphabet length picks each character; the
-                // 78-symbol alphabet does not divide 2^32, so low indices occur very slightly more
+                // 76-symbol alphabet does not divide 2^32, so low indices occur very slightly more
                 // often.
                 return s[(int)(BitConverter.ToUInt32(bytes, 0) % (uint)s.Length)];
             }).ToArray());

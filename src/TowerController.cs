@@ -66,7 +66,7 @@ public class TowerController : MonoBehaviour {
         levelSignPlaceHolder = LevelSignPlaceHolderReference.GetComponent<SpriteRenderer>();
 
         // The trigger radius must match FireRange, or creeps could enter the trigger while
-        // FireFireAtTarget's distance check already fails.
+        // FireAtTarget's distance check already fails.
         GetComponent<CircleCollider2D>().radius = FireRange;
         towerBaseAnimator = BaseReference.GetComponent<Animator>();
 	}

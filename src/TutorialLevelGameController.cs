@@ -71,7 +71,7 @@ public class TutorialLevelGameController : BaseGameController
 
 		this.LevelSpawnPlan = plan;
 
-		// Kept equal to the plan's size; change it whenever waves are added or removed.
+		// Always equal to the plan's size.
 		WaveTotalCount = plan.Waves.Count;
 	}
 
